@@ -1,0 +1,9 @@
+namespace TimeEntryV3.ViewModels
+{
+    class MainViewModel :BaseViewModel
+    {
+        public MainViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Shapes;
+using Microsoft.Maui.Graphics;
+using System.Dynamic;
+using Microsoft.Maui.Storage;
+using System.Text.Json;
+using TimeEntryV3.ViewModels;
+using TimeEntryV3.Data;
+using Microsoft.Maui.Controls.Xaml;
+using TimeEntryV3.Services;
+using Microsoft.Maui.Platform;
+
+using Microsoft.Maui.Devices;
+
+namespace TimeEntryV3.Views;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class TimeDetailViews : ContentPage
+{
+}
