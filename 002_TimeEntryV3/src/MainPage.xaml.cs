@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls;
 using System;
-using TimeEntryV3.Helper;
 using TimeEntryV3.Resources;
 using TimeEntryV3.ViewModels;
 using TimeEntryV3.Views;

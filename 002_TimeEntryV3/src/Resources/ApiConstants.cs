@@ -6,7 +6,7 @@ namespace  TimeEntryV3.Resources
   /// </summary>
   public static class ApiConstants
     {
-    public static readonly string BaseURL =  "https://timeentry-api.example";
+    public static readonly string BaseURL =  System.Environment.GetEnvironmentVariable("TIMEENTRY_API") ?? "https://timeentry-api.example";
     public static readonly string Scheme = "Basic";
     public static readonly string BaseAPI = "TimeEntryDB";
     public static readonly string UserName = "<username>";

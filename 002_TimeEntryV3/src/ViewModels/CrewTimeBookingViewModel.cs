@@ -5,8 +5,6 @@ using System.Xml.Serialization;
 
 using Microsoft.Maui.Controls;
 using System.ComponentModel;
-using TimeEntryV3.Validation.Rules;
-using TimeEntryV3.Validation;
 using TimeEntryV3.Models;
 using TimeEntryV3.Services;
 using TimeEntryV3.Views;

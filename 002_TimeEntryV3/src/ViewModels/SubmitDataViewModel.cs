@@ -158,7 +158,7 @@ namespace TimeEntryV3.ViewModels
                     ActivityStatus = "Incomplete"
                 };
                 consume.Post(activityLog, "ActivityLog", out string result);
-                consume.Post(list, ModelName, ref result);
+                consume.Post(list, ModelName, out result);
                 activityLog.ActivityStartDate = dateTime;
                 activityLog.ActivityEndDate = DateTime.Now;
                 activityLog.ActivityStatus = "Process Completed";

@@ -1,5 +1,3 @@
-using Android.Hardware;
-using Android.Icu.Text;
 using Microsoft.Maui.Controls;
 using System;
 using System.Collections.Generic;

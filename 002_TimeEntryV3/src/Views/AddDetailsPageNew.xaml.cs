@@ -3,7 +3,6 @@ using System.ComponentModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using TimeEntryV3.Models;
-using TimeEntryV3.IServices;
 
 namespace TimeEntryV3.Views
 {

@@ -4,7 +4,6 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Newtonsoft.Json;
-using TimeEntryV3.DataBase;
 using TimeEntryV3.Models;
 using TimeEntryV3.ViewModels;
 using TimeEntryV3.Views;

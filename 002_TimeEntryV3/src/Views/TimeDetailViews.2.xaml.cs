@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using TimeEntryV3.Models;
 using TimeEntryV3.Resources;
-using TimeEntryV3.Utilities;
 using TimeEntryV3.ViewModels;
 using Application = Microsoft.Maui.Controls.Application;
 using Color = Microsoft.Maui.Graphics.Color;

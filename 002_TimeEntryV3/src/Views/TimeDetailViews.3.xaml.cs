@@ -7,7 +7,6 @@ using TimeEntryV3.Models;
 using TimeEntryV3.ViewModels;
 using static TimeEntryV3.Models.GlobalVar;
 using static TimeEntryV3.Models.GlobalFunction;
-using TimeEntryV3.DB;
 
 namespace TimeEntryV3.Views
 {

@@ -6,7 +6,6 @@ using System.Dynamic;
 using Microsoft.Maui.Storage;
 using System.Text.Json;
 using TimeEntryV3.ViewModels;
-using TimeEntryV3.Data;
 using Microsoft.Maui.Controls.Xaml;
 using TimeEntryV3.Services;
 using Microsoft.Maui.Platform;

@@ -31,13 +31,13 @@ public partial class TimeWeeklyView : ContentPage
                     }
                     else
                     {
-                         DisplayAlert(Resources.MessageTitle.Warning, "Shift not available for the Employee. Please sync the Employee & Shift", "ok");
+                         DisplayAlert(TimeEntryV3.Resources.MessageTitle.Warning, "Shift not available for the Employee. Please sync the Employee & Shift", "ok");
                     }
                 }
             }
             else
             {
-                DisplayAlert(Resources.MessageTitle.Warning, "Please select the Company - Site", "ok");
+                DisplayAlert(TimeEntryV3.Resources.MessageTitle.Warning, "Please select the Company - Site", "ok");
             }
         }
 

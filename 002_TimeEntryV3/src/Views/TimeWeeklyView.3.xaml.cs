@@ -6,8 +6,6 @@ using TimeEntryV3.ViewModels;
 using TimeEntryV3.Views;
 using TimeEntryV3.Models;
 using Microsoft.Maui.Devices;
-using Org.Apache.Http.Utility;
-using Java.Nio.Channels;
 using Microsoft.Maui.Graphics.Text;
 using Microsoft.Maui.Graphics;
 using Microsoft.Extensions.DependencyInjection;
@@ -16,7 +14,6 @@ using Microsoft.Maui;
 
 namespace TimeEntryV3.Views;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class TimeWeeklyView : ContentPage
 {
 	/// <summary>
@@ -68,12 +65,6 @@ public partial class TimeWeeklyView : ContentPage
 	private ImageButton fabBtnAddDetail;
 	private Frame fabBtnDeleteFrame;
 	private ImageButton fabBtnDeleteDetail;
-
-	public TimeWeeklyView()
-	{
-		this.BindingContext = new TimeWeeklyViewModel();
-		InitializeComponent();
-	}
 
 	/// <summary>
 	/// Builds the whole page in code. Grid rows from the top are the site header, the week
@@ -229,7 +220,8 @@ public partial class TimeWeeklyView : ContentPage
 		{
 			SeparatorColor = DarkText,
 			SeparatorVisibility = SeparatorVisibility.Default,
-			RowHeight = 60
+			RowHeight = 60,
+			ItemTemplate = CreateWeeklyEntryTemplate()
 		};
 		TimeDetailList.SetBinding(ListView.ItemsSourceProperty, "TimeDetailsSource");
 		TimeDetailList.ItemSelected += TimeDetailList_ItemSelected;

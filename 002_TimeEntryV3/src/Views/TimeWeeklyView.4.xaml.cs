@@ -7,14 +7,8 @@ using TimeEntryV3.ViewModels;
 
 namespace TimeEntryV3.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimeWeeklyView : ContentPage
     {
-        public TimeWeeklyView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the row template. The factory runs once per row, so every row gets its own
         /// checkbox, labels and handler subscription.

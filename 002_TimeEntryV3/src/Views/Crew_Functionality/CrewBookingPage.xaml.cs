@@ -43,7 +43,7 @@ public partial class CrewBookingPage : ContentPage
 			int crewTimeCardID = (objCrew as CrewTimeCardListView).CrewTimeCardID;
 			if (await DisplayAlert(TimeEntryV3.Resources.MessageTitle.Warning, "Are you sure you want to delete the crew Entry", "Yes", "No"))
 			{
-				((this.BindingContext as CrewTimeBookingViewModel).DeleteCrewTimeCardCommand.Execute(crewTimeCardID));
+				(this.BindingContext as CrewTimeBookingViewModel).DeleteCrewTimeCardCommand.Execute(crewTimeCardID);
 			}
 		}
 	}

@@ -1,6 +1,5 @@
 namespace TimeEntryV3.Views.Crew_Functionality;
 
-using TimeEntryV3.Helpers;
 using TimeEntryV3.Models;
 using TimeEntryV3.Resources;
 using TimeEntryV3.ViewModels;
