@@ -1,0 +1,21 @@
+using Xunit;
+
+[Collection("App")]
+public class StartTests
+{
+    readonly AppFixture app;
+
+    public StartTests(AppFixture app) => this.app = app;
+
+    [Fact]
+    public void FirstStartShowsSplashThenRegistrationAndAStoredUserGetsTheLogin()
+    {
+        using (var fresh = new Phone(app.Api))
+        {
+            string shown = fresh.Quit("wait 3");
+            Assert.Matches(@"SplashPage[\s\S]*> wait 3[\s\S]*RegisterEmailPage[\s\S]*entry EmailID", shown);
+        }
+        using var known = new Phone(app.Api, app.Registered);
+        Assert.Matches(@"LoginPage[\s\S]*Welcome Anna", known.Quit("wait 3"));
+    }
+}
