@@ -3,8 +3,9 @@ using System;
 using Xunit;
 
 /// <summary>
-/// One API stand-in for all the app's tests, which run one after another; Registered is a phone's
-/// storage once anna.baker@example.com has registered it with the PIN 1234 (made on first use).
+/// One API stand-in for all the app's tests, which run one after another. Registered is a phone's
+/// storage once anna.baker@example.com has registered it with the PIN 1234; Synced, once she has
+/// then synced all masters and switched to FLS309's first site (each made on first use).
 /// </summary>
 public sealed class AppFixture : IDisposable
 {
@@ -12,9 +13,24 @@ public sealed class AppFixture : IDisposable
 
     public ApiServer Api { get; } = new ApiServer();
 
-    Phone? registered;
+    /// <summary>The commands that log the registered user in from the start.</summary>
+    public static readonly string[] Login = { "wait 3", "type a1 1", "type a2 2", "type a3 3", "type a4 4", "tap BtnLogin" };
+
+    Phone? registered, synced;
 
     public string Registered => (registered ??= Register()).Home;
+
+    public string Synced => (synced ??= Sync()).Home;
+
+    Phone Sync()
+    {
+        var phone = new Phone(Api, Registered);
+        phone.Until("TimeWeeklyView", Login);
+        phone.Until("Sync process", "pick menu 2", "toggle #2", "tap Sync Masters");
+        phone.Until("Fieldline Services Main Depot", "answer OK", "pick menu 1", "pick MasterListView 0", "tap Switch");
+        phone.Quit();
+        return phone;
+    }
 
     Phone Register()
     {
@@ -30,6 +46,7 @@ public sealed class AppFixture : IDisposable
     public void Dispose()
     {
         registered?.Dispose();
+        synced?.Dispose();
         Api.Dispose();
     }
 }

@@ -18,4 +18,12 @@ public class StartTests
         using var known = new Phone(app.Api, app.Registered);
         Assert.Matches(@"LoginPage[\s\S]*Welcome Anna", known.Quit("wait 3"));
     }
+
+    [Fact]
+    public void TheSessionThatOnSleepKeepsIsReadBackOnStart()
+    {
+        // Synced quit (OnSleep) on FLS309's first site; the next start's weekly view shows it.
+        using var phone = new Phone(app.Api, app.Synced);
+        Assert.Contains("Fieldline Services Main Depot", phone.Until("TimeWeeklyView", AppFixture.Login));
+    }
 }
