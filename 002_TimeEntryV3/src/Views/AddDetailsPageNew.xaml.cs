@@ -56,7 +56,7 @@ namespace TimeEntryV3.Views
             {
                 // The "hh" format shows only the hour part of the TimeSpan (0–23). Any whole days
                 // are not shown.
-                lblTotalHoursProj.Text = TimeTotalHoursProj.Time.ToString(@"hh\:mm");
+                lblTotalHoursProj.Text = TimeTotalHoursProj.Time?.ToString(@"hh\:mm");
             }
         }
 
@@ -69,7 +69,7 @@ namespace TimeEntryV3.Views
         {
             if (e.PropertyName.ToString() == "Time")
             {
-                lblRemainingHoursProj.Text = TimeRemainingHoursProj.Time.ToString(@"hh\:mm");
+                lblRemainingHoursProj.Text = TimeRemainingHoursProj.Time?.ToString(@"hh\:mm");
             }
         }
 
@@ -86,7 +86,7 @@ namespace TimeEntryV3.Views
         {
             if (e.PropertyName.ToString() == "Time")
             {
-                lblClkinHoursProj.Text = TimeClkinHoursProj.Time.ToString(@"hh\:mm");
+                lblClkinHoursProj.Text = TimeClkinHoursProj.Time?.ToString(@"hh\:mm");
 
                 // Booked is recalculated only when clock-in is not earlier than clock-out.
                 // Otherwise the previous booked value stays. For example, clock-in 10:30 and
@@ -95,7 +95,7 @@ namespace TimeEntryV3.Views
                 {
                     // The label is written directly and then the picker is set. Setting the picker
                     // also raises its own handler, which writes the same label again.
-                    lblBkdHoursProj.Text = (TimeClkinHoursProj.Time - TimeClkoutHoursProj.Time).ToString(@"hh\:mm");
+                    lblBkdHoursProj.Text = (TimeClkinHoursProj.Time - TimeClkoutHoursProj.Time)?.ToString(@"hh\:mm");
                     TimeBkdHoursProj.Time = TimeClkinHoursProj.Time - TimeClkoutHoursProj.Time;
                 }
 
@@ -108,7 +108,7 @@ namespace TimeEntryV3.Views
                     // The order matters: this reads the booked picker after the step above may
                     // have changed it. Setting the remaining picker then raises its handler, which
                     // rewrites this label.
-                    lblRemainingHoursProj.Text = (TimeTotalHoursProj.Time - TimeBkdHoursProj.Time).ToString(@"hh\:mm");
+                    lblRemainingHoursProj.Text = (TimeTotalHoursProj.Time - TimeBkdHoursProj.Time)?.ToString(@"hh\:mm");
                     TimeRemainingHoursProj.Time = TimeTotalHoursProj.Time - TimeBkdHoursProj.Time;
                 }
             }
@@ -127,17 +127,17 @@ namespace TimeEntryV3.Views
         {
             if (e.PropertyName.ToString() == "Time")
             {
-                lblClkoutHoursProj.Text = TimeClkoutHoursProj.Time.ToString(@"hh\:mm");
+                lblClkoutHoursProj.Text = TimeClkoutHoursProj.Time?.ToString(@"hh\:mm");
 
                 if (TimeClkinHoursProj.Time >= TimeClkoutHoursProj.Time)
                 {
-                    lblBkdHoursProj.Text = (TimeClkinHoursProj.Time - TimeClkoutHoursProj.Time).ToString(@"hh\:mm");
+                    lblBkdHoursProj.Text = (TimeClkinHoursProj.Time - TimeClkoutHoursProj.Time)?.ToString(@"hh\:mm");
                     TimeBkdHoursProj.Time = TimeClkinHoursProj.Time - TimeClkoutHoursProj.Time;
                 }
 
                 if (TimeTotalHoursProj.Time >= TimeBkdHoursProj.Time)
                 {
-                    lblRemainingHoursProj.Text = (TimeTotalHoursProj.Time - TimeBkdHoursProj.Time).ToString(@"hh\:mm");
+                    lblRemainingHoursProj.Text = (TimeTotalHoursProj.Time - TimeBkdHoursProj.Time)?.ToString(@"hh\:mm");
                     TimeRemainingHoursProj.Time = TimeTotalHoursProj.Time - TimeBkdHoursProj.Time;
                 }
             }
@@ -154,7 +154,7 @@ namespace TimeEntryV3.Views
         /// </summary>
         private void TimeBkdHoursProj_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            lblBkdHoursProj.Text = TimeBkdHoursProj.Time.ToString(@"hh\:mm");
+            lblBkdHoursProj.Text = TimeBkdHoursProj.Time?.ToString(@"hh\:mm");
         }
 
 
@@ -167,7 +167,7 @@ namespace TimeEntryV3.Views
         {
             if (e.PropertyName.ToString() == "Time")
             {
-                lblTotalHoursJob.Text = TimeTotalHoursJob.Time.ToString(@"hh\:mm");
+                lblTotalHoursJob.Text = TimeTotalHoursJob.Time?.ToString(@"hh\:mm");
             }
         }
 
@@ -180,7 +180,7 @@ namespace TimeEntryV3.Views
         {
             if (e.PropertyName.ToString() == "Time")
             {
-                lblRemainingHoursJob.Text = TimeRemainingHoursJob.Time.ToString(@"hh\:mm");
+                lblRemainingHoursJob.Text = TimeRemainingHoursJob.Time?.ToString(@"hh\:mm");
             }
         }
 
@@ -198,17 +198,17 @@ namespace TimeEntryV3.Views
         {
             if (e.PropertyName.ToString() == "Time")
             {
-                lblClkinHoursJob.Text = TimeClkinHoursJob.Time.ToString(@"hh\:mm");
+                lblClkinHoursJob.Text = TimeClkinHoursJob.Time?.ToString(@"hh\:mm");
 
                 if (TimeClkinHoursJob.Time >= TimeClkoutHoursJob.Time)
                 {
-                    lblBkdHoursJob.Text = (TimeClkinHoursJob.Time - TimeClkoutHoursJob.Time).ToString(@"hh\:mm");
+                    lblBkdHoursJob.Text = (TimeClkinHoursJob.Time - TimeClkoutHoursJob.Time)?.ToString(@"hh\:mm");
                     TimeBkdHoursJob.Time = TimeClkinHoursJob.Time - TimeClkoutHoursJob.Time;
                 }
 
                 if (TimeTotalHoursJob.Time >= TimeBkdHoursJob.Time)
                 {
-                    lblRemainingHoursJob.Text = (TimeTotalHoursJob.Time - TimeBkdHoursJob.Time).ToString(@"hh\:mm");
+                    lblRemainingHoursJob.Text = (TimeTotalHoursJob.Time - TimeBkdHoursJob.Time)?.ToString(@"hh\:mm");
                     TimeRemainingHoursJob.Time = TimeTotalHoursJob.Time - TimeBkdHoursJob.Time;
                 }
             }
@@ -227,17 +227,17 @@ namespace TimeEntryV3.Views
         {
             if (e.PropertyName.ToString() == "Time")
             {
-                lblClkoutHoursJob.Text = TimeClkoutHoursJob.Time.ToString(@"hh\:mm");
+                lblClkoutHoursJob.Text = TimeClkoutHoursJob.Time?.ToString(@"hh\:mm");
 
                 if (TimeClkinHoursJob.Time >= TimeClkoutHoursJob.Time)
                 {
-                    lblBkdHoursJob.Text = (TimeClkinHoursJob.Time - TimeClkoutHoursJob.Time).ToString(@"hh\:mm");
+                    lblBkdHoursJob.Text = (TimeClkinHoursJob.Time - TimeClkoutHoursJob.Time)?.ToString(@"hh\:mm");
                     TimeBkdHoursJob.Time = TimeClkinHoursJob.Time - TimeClkoutHoursJob.Time;
                 }
 
                 if (TimeTotalHoursJob.Time >= TimeBkdHoursJob.Time)
                 {
-                    lblRemainingHoursJob.Text = (TimeTotalHoursJob.Time - TimeBkdHoursJob.Time).ToString(@"hh\:mm");
+                    lblRemainingHoursJob.Text = (TimeTotalHoursJob.Time - TimeBkdHoursJob.Time)?.ToString(@"hh\:mm");
                     TimeRemainingHoursJob.Time = TimeTotalHoursJob.Time - TimeBkdHoursJob.Time;
                 }
             }
@@ -254,7 +254,7 @@ namespace TimeEntryV3.Views
         /// </summary>
         private void TimeBkdHoursJob_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            lblBkdHoursJob.Text = TimeBkdHoursJob.Time.ToString(@"hh\:mm");
+            lblBkdHoursJob.Text = TimeBkdHoursJob.Time?.ToString(@"hh\:mm");
         }
 
 
@@ -267,7 +267,7 @@ namespace TimeEntryV3.Views
         {
             if (e.PropertyName.ToString() == "Time")
             {
-                lblTotalHoursInD.Text = TimeTotalHoursInD.Time.ToString(@"hh\:mm");
+                lblTotalHoursInD.Text = TimeTotalHoursInD.Time?.ToString(@"hh\:mm");
             }
         }
 
@@ -280,7 +280,7 @@ namespace TimeEntryV3.Views
         {
             if (e.PropertyName.ToString() == "Time")
             {
-                lblRemainingHoursInD.Text = TimeRemainingHoursInD.Time.ToString(@"hh\:mm");
+                lblRemainingHoursInD.Text = TimeRemainingHoursInD.Time?.ToString(@"hh\:mm");
             }
         }
 
@@ -297,17 +297,17 @@ namespace TimeEntryV3.Views
         {
             if (e.PropertyName.ToString() == "Time")
             {
-                lblClkinHoursInD.Text = TimeClkinHoursInD.Time.ToString(@"hh\:mm");
+                lblClkinHoursInD.Text = TimeClkinHoursInD.Time?.ToString(@"hh\:mm");
 
                 if (TimeClkinHoursInD.Time >= TimeClkoutHoursInD.Time)
                 {
-                    lblBkdHoursInD.Text = (TimeClkinHoursInD.Time - TimeClkoutHoursInD.Time).ToString(@"hh\:mm");
+                    lblBkdHoursInD.Text = (TimeClkinHoursInD.Time - TimeClkoutHoursInD.Time)?.ToString(@"hh\:mm");
                     TimeBkdHoursInD.Time = TimeClkinHoursInD.Time - TimeClkoutHoursInD.Time;
                 }
 
                 if (TimeTotalHoursInD.Time >= TimeBkdHoursInD.Time)
                 {
-                    lblRemainingHoursInD.Text = (TimeTotalHoursInD.Time - TimeBkdHoursInD.Time).ToString(@"hh\:mm");
+                    lblRemainingHoursInD.Text = (TimeTotalHoursInD.Time - TimeBkdHoursInD.Time)?.ToString(@"hh\:mm");
                     TimeRemainingHoursInD.Time = TimeTotalHoursInD.Time - TimeBkdHoursInD.Time;
                 }
             }
@@ -326,17 +326,17 @@ namespace TimeEntryV3.Views
         {
             if (e.PropertyName.ToString() == "Time")
             {
-                lblClkoutHoursInD.Text = TimeClkoutHoursInD.Time.ToString(@"hh\:mm");
+                lblClkoutHoursInD.Text = TimeClkoutHoursInD.Time?.ToString(@"hh\:mm");
 
                 if (TimeClkinHoursInD.Time >= TimeClkoutHoursInD.Time)
                 {
-                    lblBkdHoursInD.Text = (TimeClkinHoursInD.Time - TimeClkoutHoursInD.Time).ToString(@"hh\:mm");
+                    lblBkdHoursInD.Text = (TimeClkinHoursInD.Time - TimeClkoutHoursInD.Time)?.ToString(@"hh\:mm");
                     TimeBkdHoursInD.Time = TimeClkinHoursInD.Time - TimeClkoutHoursInD.Time;
                 }
 
                 if (TimeTotalHoursInD.Time >= TimeBkdHoursInD.Time)
                 {
-                    lblRemainingHoursInD.Text = (TimeTotalHoursInD.Time - TimeBkdHoursInD.Time).ToString(@"hh\:mm");
+                    lblRemainingHoursInD.Text = (TimeTotalHoursInD.Time - TimeBkdHoursInD.Time)?.ToString(@"hh\:mm");
                     TimeRemainingHoursInD.Time = TimeTotalHoursInD.Time - TimeBkdHoursInD.Time;
                 }
             }
@@ -353,7 +353,7 @@ namespace TimeEntryV3.Views
         /// </summary>
         private void TimeBkdHoursInD_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            lblBkdHoursInD.Text = TimeBkdHoursInD.Time.ToString(@"hh\:mm");
+            lblBkdHoursInD.Text = TimeBkdHoursInD.Time?.ToString(@"hh\:mm");
         }
 
     }

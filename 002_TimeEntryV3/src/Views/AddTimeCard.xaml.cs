@@ -44,7 +44,7 @@ namespace TimeEntryV3.Views
 
 
         void DatePic_Tapped(System.Object sender, System.EventArgs e) => DatePicker.Focus();
-        void DatePicker_DateSelected(System.Object sender, Microsoft.Maui.Controls.DateChangedEventArgs e) => lblCalender.Text = DatePicker.Date.ToString("dddd-dd MMMM yyy");
+        void DatePicker_DateSelected(System.Object sender, Microsoft.Maui.Controls.DateChangedEventArgs e) => lblCalender.Text = DatePicker.Date?.ToString("dddd-dd MMMM yyy");
 
 
         void ClockIn_Tapped(System.Object sender, System.EventArgs e) => ClockIn.Focus();
@@ -64,7 +64,7 @@ namespace TimeEntryV3.Views
             // TimePicker.Time is a TimeSpan within one day, so a clock-out before clock-in gives a
             // negative value, e.g. 08:00 to 17:30 shows 9.50 but 22:00 to 06:00 shows -16.00.
             // Lunch times are not subtracted here.
-            double totalHours = (ClockOut.Time - ClockIn.Time).TotalHours;
+            double totalHours = (ClockOut.Time - ClockIn.Time).Value.TotalHours;
             lblDuration.Text = totalHours.ToString("N2");
 
         }

@@ -85,7 +85,7 @@ public partial class AddTimeCardPageNew : ContentPage
 
     private void DatePicker_DateSelected(object sender, DateChangedEventArgs e)
     {       
-        lblCalender.Text  =DatePicker.Date .ToString("dddd-dd MMMM yyy");
+        lblCalender.Text  =DatePicker.Date ?.ToString("dddd-dd MMMM yyy");
     }
 
     private void ClockIn_Tapped(object sender, EventArgs e)

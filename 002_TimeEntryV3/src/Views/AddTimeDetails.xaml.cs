@@ -125,14 +125,14 @@ public partial class AddTimeDetails : TabbedPage
         {
             // The TimeSpan "hh" part is hours from 0 to 23 and drops any days, so 25:30 shows as
             // "01:30".
-            this.lblTotalHoursProj.Text = this.TimeTotalHoursProj.Time.ToString(@"hh\:mm");
+            this.lblTotalHoursProj.Text = this.TimeTotalHoursProj.Time?.ToString(@"hh\:mm");
         }
     }
     private void TimeRemainingHoursProj_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
         if (e.PropertyName.ToString() == "Time")
         {
-            this.lblRemainingHoursProj.Text = this.TimeRemainingHoursProj.Time.ToString(@"hh\:mm");
+            this.lblRemainingHoursProj.Text = this.TimeRemainingHoursProj.Time?.ToString(@"hh\:mm");
         }
     }
     /// <summary>
@@ -143,12 +143,12 @@ public partial class AddTimeDetails : TabbedPage
     {
         if (e.PropertyName.ToString() == "Time")
         {
-            this.lblClkinHoursProj.Text = this.TimeClkinHoursProj.Time.ToString(@"hh\:mm");
+            this.lblClkinHoursProj.Text = this.TimeClkinHoursProj.Time?.ToString(@"hh\:mm");
             // When this condition is false, booked hours keep their previous value, and remaining
             // hours are worked out from that older figure.
             if (this.TimeClkinHoursProj.Time >= this.TimeClkoutHoursProj.Time)
             {
-                this.lblBkdHoursProj.Text = (this.TimeClkinHoursProj.Time - this.TimeClkoutHoursProj.Time).ToString(@"hh\:mm");
+                this.lblBkdHoursProj.Text = (this.TimeClkinHoursProj.Time - this.TimeClkoutHoursProj.Time)?.ToString(@"hh\:mm");
                 // The booked picker must be set before the remaining check below, because that
                 // check reads TimeBkdHoursProj.Time. Setting it also runs
                 // TimeBkdHoursProj_PropertyChanged, which writes the same label text again.
@@ -159,7 +159,7 @@ public partial class AddTimeDetails : TabbedPage
             // value instead of going negative.
             if (this.TimeTotalHoursProj.Time >= this.TimeBkdHoursProj.Time)
             {
-                this.lblRemainingHoursProj.Text = (this.TimeTotalHoursProj.Time - this.TimeBkdHoursProj.Time).ToString(@"hh\:mm");
+                this.lblRemainingHoursProj.Text = (this.TimeTotalHoursProj.Time - this.TimeBkdHoursProj.Time)?.ToString(@"hh\:mm");
                 // This assignment raises TimeRemainingHoursProj_PropertyChanged, which rewrites
                 // the label with the same text set above.
                 this.TimeRemainingHoursProj.Time = this.TimeTotalHoursProj.Time - this.TimeBkdHoursProj.Time;
@@ -170,15 +170,15 @@ public partial class AddTimeDetails : TabbedPage
     {
         if (e.PropertyName.ToString() == "Time")
         {
-            this.lblClkoutHoursProj.Text = this.TimeClkoutHoursProj.Time.ToString(@"hh\:mm");
+            this.lblClkoutHoursProj.Text = this.TimeClkoutHoursProj.Time?.ToString(@"hh\:mm");
             if (this.TimeClkinHoursProj.Time >= this.TimeClkoutHoursProj.Time)
             {
-                this.lblBkdHoursProj.Text = (this.TimeClkinHoursProj.Time - this.TimeClkoutHoursProj.Time).ToString(@"hh\:mm");
+                this.lblBkdHoursProj.Text = (this.TimeClkinHoursProj.Time - this.TimeClkoutHoursProj.Time)?.ToString(@"hh\:mm");
                 this.TimeBkdHoursProj.Time = this.TimeClkinHoursProj.Time - this.TimeClkoutHoursProj.Time;
             }
             if (this.TimeTotalHoursProj.Time >= this.TimeBkdHoursProj.Time)
             {
-                this.lblRemainingHoursProj.Text = (this.TimeTotalHoursProj.Time - this.TimeBkdHoursProj.Time).ToString(@"hh\:mm");
+                this.lblRemainingHoursProj.Text = (this.TimeTotalHoursProj.Time - this.TimeBkdHoursProj.Time)?.ToString(@"hh\:mm");
                 this.TimeRemainingHoursProj.Time = this.TimeTotalHoursProj.Time - this.TimeBkdHoursProj.Time;
             }
         }
@@ -189,20 +189,20 @@ public partial class AddTimeDetails : TabbedPage
     /// </summary>
     private void TimeBkdHoursProj_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-        this.lblBkdHoursProj.Text = this.TimeBkdHoursProj.Time.ToString(@"hh\:mm");
+        this.lblBkdHoursProj.Text = this.TimeBkdHoursProj.Time?.ToString(@"hh\:mm");
     }
     private void TimeTotalHoursJob_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
         if (e.PropertyName.ToString() == "Time")
         {
-            this.lblTotalHoursJob.Text = this.TimeTotalHoursJob.Time.ToString(@"hh\:mm");
+            this.lblTotalHoursJob.Text = this.TimeTotalHoursJob.Time?.ToString(@"hh\:mm");
         }
     }
     private void TimeRemainingHoursJob_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
         if (e.PropertyName.ToString() == "Time")
         {
-            this.lblRemainingHoursJob.Text = this.TimeRemainingHoursJob.Time.ToString(@"hh\:mm");
+            this.lblRemainingHoursJob.Text = this.TimeRemainingHoursJob.Time?.ToString(@"hh\:mm");
         }
     }
     /// <summary>
@@ -212,17 +212,17 @@ public partial class AddTimeDetails : TabbedPage
     {
         if (e.PropertyName.ToString() == "Time")
         {
-            this.lblClkinHoursJob.Text = this.TimeClkinHoursJob.Time.ToString(@"hh\:mm");
+            this.lblClkinHoursJob.Text = this.TimeClkinHoursJob.Time?.ToString(@"hh\:mm");
             if (this.TimeClkinHoursJob.Time >= this.TimeClkoutHoursJob.Time)
             {
-                this.lblBkdHoursJob.Text = (this.TimeClkinHoursJob.Time - this.TimeClkoutHoursJob.Time).ToString(@"hh\:mm");
+                this.lblBkdHoursJob.Text = (this.TimeClkinHoursJob.Time - this.TimeClkoutHoursJob.Time)?.ToString(@"hh\:mm");
                 this.TimeBkdHoursJob.Time = this.TimeClkinHoursJob.Time - this.TimeClkoutHoursJob.Time;
             }
             // As on the Proj tab, remaining hours change only while total is at least booked.
             // Otherwise the old remaining value stays.
             if (this.TimeTotalHoursJob.Time >= this.TimeBkdHoursJob.Time)
             {
-                this.lblRemainingHoursJob.Text = (this.TimeTotalHoursJob.Time - this.TimeBkdHoursJob.Time).ToString(@"hh\:mm");
+                this.lblRemainingHoursJob.Text = (this.TimeTotalHoursJob.Time - this.TimeBkdHoursJob.Time)?.ToString(@"hh\:mm");
                 this.TimeRemainingHoursJob.Time = this.TimeTotalHoursJob.Time - this.TimeBkdHoursJob.Time;
             }
         }
@@ -231,15 +231,15 @@ public partial class AddTimeDetails : TabbedPage
     {
         if (e.PropertyName.ToString() == "Time")
         {
-            this.lblClkoutHoursJob.Text = this.TimeClkoutHoursJob.Time.ToString(@"hh\:mm");
+            this.lblClkoutHoursJob.Text = this.TimeClkoutHoursJob.Time?.ToString(@"hh\:mm");
             if (this.TimeClkinHoursJob.Time >= this.TimeClkoutHoursJob.Time)
             {
-                this.lblBkdHoursJob.Text = (this.TimeClkinHoursJob.Time - this.TimeClkoutHoursJob.Time).ToString(@"hh\:mm");
+                this.lblBkdHoursJob.Text = (this.TimeClkinHoursJob.Time - this.TimeClkoutHoursJob.Time)?.ToString(@"hh\:mm");
                 this.TimeBkdHoursJob.Time = this.TimeClkinHoursJob.Time - this.TimeClkoutHoursJob.Time;
             }
             if (this.TimeTotalHoursJob.Time >= this.TimeBkdHoursJob.Time)
             {
-                this.lblRemainingHoursJob.Text = (this.TimeTotalHoursJob.Time - this.TimeBkdHoursJob.Time).ToString(@"hh\:mm");
+                this.lblRemainingHoursJob.Text = (this.TimeTotalHoursJob.Time - this.TimeBkdHoursJob.Time)?.ToString(@"hh\:mm");
                 this.TimeRemainingHoursJob.Time = this.TimeTotalHoursJob.Time - this.TimeBkdHoursJob.Time;
             }
         }
@@ -250,20 +250,20 @@ public partial class AddTimeDetails : TabbedPage
     /// </summary>
     private void TimeBkdHoursJob_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-        this.lblBkdHoursJob.Text = this.TimeBkdHoursJob.Time.ToString(@"hh\:mm");
+        this.lblBkdHoursJob.Text = this.TimeBkdHoursJob.Time?.ToString(@"hh\:mm");
     }
     private void TimeTotalHoursInD_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
         if (e.PropertyName.ToString() == "Time")
         {
-            this.lblTotalHoursInD.Text = this.TimeTotalHoursInD.Time.ToString(@"hh\:mm");
+            this.lblTotalHoursInD.Text = this.TimeTotalHoursInD.Time?.ToString(@"hh\:mm");
         }
     }
     private void TimeRemainingHoursInD_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
         if (e.PropertyName.ToString() == "Time")
         {
-            this.lblRemainingHoursInD.Text = this.TimeRemainingHoursInD.Time.ToString(@"hh\:mm");
+            this.lblRemainingHoursInD.Text = this.TimeRemainingHoursInD.Time?.ToString(@"hh\:mm");
         }
     }
     /// <summary>
@@ -273,17 +273,17 @@ public partial class AddTimeDetails : TabbedPage
     {
         if(e.PropertyName.ToString() == "Time")
         {
-            this.lblClkinHoursInD.Text = this.TimeClkinHoursInD.Time.ToString(@"hh\:mm");
+            this.lblClkinHoursInD.Text = this.TimeClkinHoursInD.Time?.ToString(@"hh\:mm");
             if (this.TimeClkinHoursInD.Time >= this.TimeClkoutHoursInD.Time)
             {
-                this.lblBkdHoursInD.Text = (this.TimeClkinHoursInD.Time - this.TimeClkoutHoursInD.Time).ToString(@"hh\:mm");
+                this.lblBkdHoursInD.Text = (this.TimeClkinHoursInD.Time - this.TimeClkoutHoursInD.Time)?.ToString(@"hh\:mm");
                 this.TimeBkdHoursInD.Time = this.TimeClkinHoursInD.Time - this.TimeClkoutHoursInD.Time;
             }
             // Remaining hours change only while total is at least booked. For example, total 08:00
             // and booked 08:00 give 00:00.
             if (this.TimeTotalHoursInD.Time >= this.TimeBkdHoursInD.Time)
             {
-                this.lblRemainingHoursInD.Text = (this.TimeTotalHoursInD.Time - this.TimeBkdHoursInD.Time).ToString(@"hh\:mm");
+                this.lblRemainingHoursInD.Text = (this.TimeTotalHoursInD.Time - this.TimeBkdHoursInD.Time)?.ToString(@"hh\:mm");
                 this.TimeRemainingHoursInD.Time = this.TimeTotalHoursInD.Time - this.TimeBkdHoursInD.Time;
             }
         }
@@ -292,15 +292,15 @@ public partial class AddTimeDetails : TabbedPage
     {
         if(e.PropertyName.ToString() == "Time")
         {
-            this.lblClkoutHoursInD.Text = this.TimeClkoutHoursInD.Time.ToString(@"hh\:mm");
+            this.lblClkoutHoursInD.Text = this.TimeClkoutHoursInD.Time?.ToString(@"hh\:mm");
             if (this.TimeClkinHoursInD.Time >= this.TimeClkoutHoursInD.Time)
             {
-                this.lblBkdHoursInD.Text = (this.TimeClkinHoursInD.Time - this.TimeClkoutHoursInD.Time).ToString(@"hh\:mm");
+                this.lblBkdHoursInD.Text = (this.TimeClkinHoursInD.Time - this.TimeClkoutHoursInD.Time)?.ToString(@"hh\:mm");
                 this.TimeBkdHoursInD.Time = this.TimeClkinHoursInD.Time - this.TimeClkoutHoursInD.Time;
             }
             if (this.TimeTotalHoursInD.Time >= this.TimeBkdHoursInD.Time)
             {
-                this.lblRemainingHoursInD.Text = (this.TimeTotalHoursInD.Time - this.TimeBkdHoursInD.Time).ToString(@"hh\:mm");
+                this.lblRemainingHoursInD.Text = (this.TimeTotalHoursInD.Time - this.TimeBkdHoursInD.Time)?.ToString(@"hh\:mm");
                 this.TimeRemainingHoursInD.Time = this.TimeTotalHoursInD.Time - this.TimeBkdHoursInD.Time;
             }
         }
@@ -311,6 +311,6 @@ public partial class AddTimeDetails : TabbedPage
     /// </summary>
     private void TimeBkdHoursInD_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-        this.lblBkdHoursInD.Text = this.TimeBkdHoursInD.Time.ToString(@"hh\:mm");
+        this.lblBkdHoursInD.Text = this.TimeBkdHoursInD.Time?.ToString(@"hh\:mm");
     }
 }

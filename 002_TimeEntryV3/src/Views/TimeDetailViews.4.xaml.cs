@@ -14,7 +14,6 @@ using Microsoft.Maui.Devices;
 
 namespace TimeEntryV3.Views;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class TimeDetailViews : ContentPage
 {
 }

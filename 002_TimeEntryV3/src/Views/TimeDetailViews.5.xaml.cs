@@ -1,10 +1,9 @@
 #pragma warning disable
 namespace TimeEntryV3.Views {
-[global::Microsoft.Maui.Controls.Xaml.XamlFilePathAttribute("Views\\TimeDetailViews.xaml")]
-[global::Microsoft.Maui.Controls.Xaml.XamlCompilationAttribute(global::Microsoft.Maui.Controls.Xaml.XamlCompilationOptions.Compile)]
 public partial class TimeDetailViews : global::Microsoft.Maui.Controls.ContentPage {
 private sealed partial class ab
 {
+internal TimeDetailViews root;
 /// <summary>
 /// Builds one complete row per call, so no control or binding is shared between rows.
 /// </summary>
