@@ -476,7 +476,8 @@ public class CrewTimeCardViewModel : BaseViewModel
         IsTCDelete = false;
         try
         {
-            TimeCardRepository cardRepository = new();
+            // A crew card is deleted from the CrewTimeCard table, where its ID belongs.
+            DatabaseRepositary<CrewTimeCard> cardRepository = new();
 
             // Only a saved card can be deleted, and only while it has no detail rows.
             if (timeEntryTable.CrewTimeCardID != 0)
@@ -674,9 +675,10 @@ public class CrewTimeCardViewModel : BaseViewModel
     /// Paid hours between clock in and clock out, less the lunch window when hasLunchIterval is
     /// set. When clock out is earlier than clock in the shift crosses midnight: all four times are
     /// shifted so clock in becomes zero. Example: 22:00 to 06:00 with lunch 02:00 to 02:30 becomes
-    /// 0 to 8 with lunch 4 to 4.5, giving 7.5 hours.
+    /// 0 to 8 with lunch 4 to 4.5, giving 7.5 hours. The crew detail page books a detail's hours
+    /// with it too, so they match what this save recalculates.
     /// </summary>
-    TimeSpan GetDuration(TimeSpan startTime, TimeSpan endTime, TimeSpan startInterval, TimeSpan endInterval, bool hasLunchIterval)
+    internal static TimeSpan GetDuration(TimeSpan startTime, TimeSpan endTime, TimeSpan startInterval, TimeSpan endInterval, bool hasLunchIterval)
     {
 
         TimeSpan ts = TimeSpan.FromHours(0);

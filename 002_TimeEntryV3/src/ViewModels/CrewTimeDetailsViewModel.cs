@@ -1097,11 +1097,11 @@ public class CrewTimeDetailsViewModel : BaseViewModel
         {
             timeDetailsRow = Record;
 
-            // Backing fields are set directly, so no change notification fires for TimeCardID,
-            // ClockInDate or PayrollDate. Only the properties notified by name below refresh in
-            // the view.
+            // Backing fields are set directly, so no change notification fires for TimeCardID or
+            // PayrollDate. ClockInDate is set through its property so that the date pickers show
+            // the detail's date, not 1900-01-01.
             _timeCardID = Record.CrewTimeCardID;
-            _clockInDate = Record.ClockInDate;
+            ClockInDate = Record.ClockInDate;
             _payrollDate = Record.PayrollDate;
             // This records the entry's current hours so validation can add them back to the card's
             // remaining hours while it is edited.

@@ -45,6 +45,8 @@ public partial class AddTimeDetailsPage : TabbedPage
 		SetCompanySite();
 		viewModel.GetTimeDetailsCommand.Execute(crewTimeDetailID);
 		viewModel.FillHeaderValues();
+		// The loaded clock times set the booked hours before the card's lunch was read.
+		SetBookedHours();
 		CurrentPage = Children[viewModel.TimeDetailType];
 	}
 
@@ -56,16 +58,15 @@ public partial class AddTimeDetailsPage : TabbedPage
 	}
 
 	/// <summary>
-	/// Booked hours are clock-out less clock-in, read from the view model that the in and out
-	/// pickers are bound to. An out time before the in time books nothing, which the view model's
-	/// validation refuses as zero.
+	/// Booked hours come from the clock in and out that the pickers are bound to, worked out as the
+	/// crew card's save recalculates each detail's labour hours: across midnight for a night crew,
+	/// less the card's lunch read by FillHeaderValues. Equal times book nothing, which the view
+	/// model's validation refuses as zero.
 	/// </summary>
 	void SetBookedHours()
 	{
-		if (viewModel.ClockOutTime >= viewModel.ClockInTime)
-			viewModel.BookedHours = viewModel.ClockOutTime - viewModel.ClockInTime;
-		else
-			viewModel.BookedHours = TimeSpan.FromHours(0);
+		viewModel.BookedHours = CrewTimeCardViewModel.GetDuration(viewModel.ClockInTime, viewModel.ClockOutTime,
+			TimeSpan.FromHours((double)viewModel.HeaderLunchStart), TimeSpan.FromHours((double)viewModel.HeaderLunchEnd), viewModel.HeaderLunchStatus);
 	}
 	
 	#region Project
