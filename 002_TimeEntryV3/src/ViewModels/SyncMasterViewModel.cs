@@ -603,9 +603,8 @@ namespace TimeEntryV3.ViewModels
         public List<UserCompanyList> getCompanyList()
         {
             DatabaseRepositary<UserCompanyList> UCLrep = new DatabaseRepositary<UserCompanyList>();
-            // Only rows for the current user and this one fixed company ID are returned, whatever
-            // companies the user has.
-            var CompanyData = UCLrep.GetAllContactsData().Where(x => x.UserID == Session.UserID && x.CompanyID == "FLS309").ToList();
+            // Only rows for the current user are returned, one per company the user has.
+            var CompanyData = UCLrep.GetAllContactsData().Where(x => x.UserID == Session.UserID).ToList();
             return CompanyData.Cast<UserCompanyList>().ToList();
         }
 
@@ -689,8 +688,8 @@ namespace TimeEntryV3.ViewModels
             // The local table is emptied before any company is fetched, so a cancellation or
             // exception midway leaves the table holding only the rows inserted so far.
             DBRep.DeleteAllContacts();
-            // getCompanyList filters to one fixed CompanyID, so only that company's rows are
-            // requested even when the user has several companies in UserCompanyList.
+            // getCompanyList returns each of the user's companies in UserCompanyList, and each
+            // company's rows are requested in turn.
             foreach (UserCompanyList company in getCompanyList())
             {
                 // Cancellation is checked per company and again per record; when it trips, the
@@ -713,10 +712,8 @@ namespace TimeEntryV3.ViewModels
                 var response = JsonConvert.DeserializeObject<List<T>>(result, settings);
                 if (response != null)
                 {
-                    // Totalrecord is overwritten for each company, so the returned total reflects
-                    // only the last company fetched, while successRecord accumulates across all
-                    // companies.
-                    Totalrecord = response.Count();
+                    // Totalrecord and successRecord both accumulate across all companies.
+                    Totalrecord += response.Count();
                     foreach (var value in response)
                     {
                         if (ISCancelled)

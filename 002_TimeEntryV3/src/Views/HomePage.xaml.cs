@@ -22,9 +22,9 @@ public partial class HomePage : ContentPage
     public void AddTimeCard_Tapped(object sender, EventArgs e)
     {
         // Bound to the Log Out tile. Replacing MainPage rather than pushing drops the whole
-        // navigation stack, so Back cannot return here; the current Session.UserID is handed to
-        // the sign-in page.
-        Microsoft.Maui.Controls.Application.Current.MainPage = new LoginPage(Session.UserID);
+        // navigation stack, so Back cannot return here; the current Session.UserName is handed to
+        // the sign-in page, as the menu's Log Out does.
+        Microsoft.Maui.Controls.Application.Current.MainPage = new LoginPage(Session.UserName);
     }
 
     public void ViewTimedDetail_Tapped(object sender, EventArgs e)
