@@ -26,7 +26,8 @@ public sealed class AppFixture : IDisposable
     {
         var phone = new Phone(Api, Registered);
         phone.Until("TimeWeeklyView", Login);
-        phone.Until("Sync process", "pick menu 2", "toggle #2", "tap Sync Masters");
+        // The weekly view's "Synchronization process is not done yet" warning comes first.
+        phone.Until("Sync process", "answer Ok", "pick menu 2", "toggle #2", "tap Sync Masters");
         phone.Until("Fieldline Services Main Depot", "answer OK", "pick menu 1", "pick MasterListView 0", "tap Switch");
         phone.Quit();
         return phone;

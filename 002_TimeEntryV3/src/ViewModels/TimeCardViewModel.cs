@@ -907,7 +907,7 @@ namespace TimeEntryV3.ViewModels
         /// is shifted so start becomes zero. Example: 22:00 to 06:00 with lunch 02:00 to 02:30
         /// becomes 0 to 8 with lunch 4 to 4.5, giving 7.5 hours.
         /// </summary>
-        TimeSpan GetDuration(TimeSpan startTime, TimeSpan endTime, TimeSpan startInterval, TimeSpan endInterval, bool hasLunchIterval)
+        public static TimeSpan GetDuration(TimeSpan startTime, TimeSpan endTime, TimeSpan startInterval, TimeSpan endInterval, bool hasLunchIterval)
         {
             TimeSpan timeDiff = TimeSpan.FromHours(0);
 

@@ -1367,6 +1367,8 @@ namespace TimeEntryV3.ViewModels
                 timeDetailsRow = data;
                 _timeCardID = data.TimeCardID;
                 _clockInDate = data.ClockInDate;
+                // The date pickers show the row's date only when told of it.
+                OnPropertyChanged(nameof(ClockInDate));
                 _payrollDate = data.PayrollDate;
 
                 // This is kept so ValidateTimeDetails can add the row's own hours back to the

@@ -22,6 +22,8 @@ namespace TimeEntryV3.Views
             timeDetailsViewModel.GetTimeDetailsCommand.Execute(timeDetailID);
             // The save copies the card header read here into the detail.
             timeDetailsViewModel.FillHeaderValues();
+            // The loaded clock times set the booked hours before the card's lunch was read.
+            SetBookedHours();
             CurrentPage = Children[timeDetailsViewModel.TimeDetailType];
         }
 
@@ -52,14 +54,16 @@ namespace TimeEntryV3.Views
 
         /// <summary>
         /// Booked hours are clock-out less clock-in, read from the view model that the in and out
-        /// pickers of every tab are bound to. An out time before the in time books nothing, which
-        /// ValidateTimeDetails refuses as zero.
+        /// pickers of every tab are bound to, less the card's lunch (read by FillHeaderValues) as
+        /// the card's save recalculates each detail's labour hours. An out time before the in time
+        /// books nothing, which ValidateTimeDetails refuses as zero.
         /// </summary>
         private void SetBookedHours()
         {
             TimeDetailsViewModel timeDetailsViewModel = BindingContext as TimeDetailsViewModel;
             if (timeDetailsViewModel.ClockOutTime >= timeDetailsViewModel.ClockInTime)
-                timeDetailsViewModel.BookedHours = timeDetailsViewModel.ClockOutTime - timeDetailsViewModel.ClockInTime;
+                timeDetailsViewModel.BookedHours = TimeCardViewModel.GetDuration(timeDetailsViewModel.ClockInTime, timeDetailsViewModel.ClockOutTime,
+                    TimeSpan.FromHours((double)timeDetailsViewModel.HeaderLunchStart), TimeSpan.FromHours((double)timeDetailsViewModel.HeaderLunchEnd), timeDetailsViewModel.HeaderLunchStatus);
             else
                 timeDetailsViewModel.BookedHours = TimeSpan.FromHours(0);
         }

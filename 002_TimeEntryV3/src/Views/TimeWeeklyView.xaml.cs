@@ -18,6 +18,9 @@ public partial class TimeWeeklyView : ContentPage
         InitializeComponent();
         btnBack.Text = "<";
         btnNext.Text = ">";
+        // The strip starts on today, so there is nothing after it to page to: an enabled Next
+        // would move the selected day past today while the boxes stay put.
+        btnNext.IsEnabled = false;
         scaleValue = 1.1;
         sleepValue = 20;
         SetStkColor(5);
@@ -25,16 +28,19 @@ public partial class TimeWeeklyView : ContentPage
         var OutSyncDays = (DateTime.Now - Session.LastSyncDate).Days;
         // Gaps above this threshold are reported as "sync not done yet" instead of as a day count.
         // Gaps of 3 days up to the threshold get the day-count warning, and 0 to 2 days get no
-        // alert.
+        // alert. The warning waits for OnAppearing: an alert raised here is dropped, because the
+        // page is navigated to (MasterDetailPage1 sets it as its Detail) before it has a window.
         if (OutSyncDays > 11000)
         {
-            DisplayAlert(TimeEntryV3.Resources.MessageTitle.Warning, "Synchronization process is not done yet. Please sync now.", "Ok");
+            syncWarning = "Synchronization process is not done yet. Please sync now.";
         }
         else if (OutSyncDays > 2)
         {
-            DisplayAlert(TimeEntryV3.Resources.MessageTitle.Warning, "Its been " + OutSyncDays + " days ever since last synced. Please sync now.", "Ok");
+            syncWarning = "Its been " + OutSyncDays + " days ever since last synced. Please sync now.";
         }
     }
+
+    string syncWarning;
 
 
     long lastPress;
@@ -65,6 +71,12 @@ public partial class TimeWeeklyView : ContentPage
         context.FilterList();
         // Returning to this page always leaves delete mode and unticks select-all.
         ClearDeleteButton();
+        // The last-sync warning is shown once, the first time the page appears.
+        if (syncWarning != null)
+        {
+            DisplayAlert(TimeEntryV3.Resources.MessageTitle.Warning, syncWarning, "Ok");
+            syncWarning = null;
+        }
     }
     private void TotalHoursProj_Tapped1(object sender, EventArgs e)
     {
@@ -357,8 +369,8 @@ public partial class TimeWeeklyView : ContentPage
             {
                 fabBtnAddDetail.IsVisible = false;
                 fabBtnDeleteDetail.IsVisible = true;
-                fabBtnDeleteFrame.IsVisible = false;
-                fabBtnAddFrame.IsVisible = true;
+                fabBtnDeleteFrame.IsVisible = true;
+                fabBtnAddFrame.IsVisible = false;
 
                 foreach (var data in RecItems)
                 {
