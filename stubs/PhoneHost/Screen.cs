@@ -287,7 +287,12 @@ static class Screen
 		{
 			case Picker p: p.SelectedIndex = index; break;
 			case TabbedPage t: t.CurrentPage = t.Children[index]; break;
-			case ListView lv: lv.NotifyRowTapped(index, null); break;
+			case ListView lv:
+				// A flyout's row is tapped with the flyout open: a person opens it first.
+				for (Element e = lv; e?.Parent != null; e = e.Parent)
+					if (e.Parent is FlyoutPage f && f.Flyout == e) f.IsPresented = true;
+				lv.NotifyRowTapped(index, null);
+				break;
 			case SelectableItemsView sv:
 				var item = Rows(sv).ElementAt(index).Item2;
 				if (sv.SelectionMode == SelectionMode.Multiple) { if (!sv.SelectedItems.Remove(item)) sv.SelectedItems.Add(item); }
