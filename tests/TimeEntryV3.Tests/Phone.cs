@@ -64,7 +64,6 @@ public sealed class Phone : IDisposable
                 if (at >= 0)
                 {
                     // The rest of that screen: up to the next command's echo or the end so far.
-                    Thread.Sleep(0);
                     int end = all.IndexOf("\n> ", at, StringComparison.Ordinal);
                     end = end < 0 ? all.Length : end;
                     string seen = all.Substring(read, end - read);
