@@ -20,6 +20,11 @@ public class MainApplication : MauiApplication
 
 	/// <summary>
 	/// Android starts the app through this class; the MAUI app itself is built by MauiProgram.
+	/// The pages' toasts are Android's own.
 	/// </summary>
-	protected override MauiApp CreateMauiApp() => MauiProgram.CreateMauiApp();
+	protected override MauiApp CreateMauiApp()
+	{
+		DependencyService.Register<IToast, AndroidToast>();
+		return MauiProgram.CreateMauiApp();
+	}
 }

@@ -109,7 +109,7 @@ static class Program
 				break;
 			case "done": Screen.Done(rest); break;
 			case "pick": Screen.Pick(AllButLast(), int.Parse(Last())); break;
-			case "toggle": Screen.Toggle(rest); break;
+			case "toggle": if (int.TryParse(Last(), out int nth)) Screen.Toggle(AllButLast(), nth); else Screen.Toggle(rest); break;
 			case "date": Screen.SetDate(AllButLast(), DateTime.ParseExact(Last(), "yyyy-MM-dd", CultureInfo.InvariantCulture)); break;
 			case "time": Screen.SetTime(AllButLast(), TimeSpan.ParseExact(Last(), @"h\:mm", CultureInfo.InvariantCulture)); break;
 			case "answer": AlertCatcher.Answer(rest); break;
@@ -125,7 +125,7 @@ static class Program
 				((IWindow)Window).Resumed(); // OnResume
 				break;
 			default:
-				Console.WriteLine("  ? commands: tap NAME|TEXT · type NAME TEXT · done NAME · pick NAME INDEX · toggle NAME · " +
+				Console.WriteLine("  ? commands: tap NAME|TEXT · type NAME TEXT · done NAME · pick NAME INDEX · toggle NAME [N] · " +
 					"date NAME yyyy-MM-dd · time NAME HH:mm · answer TEXT · back · wait SECONDS · sleep · quit");
 				break;
 		}

@@ -212,21 +212,21 @@ static class Screen
 		return found;
 	}
 
-	/// <summary>In a list row, the first element the command can act on.</summary>
-	static Element InRow(Item it, Func<Element, bool> fits)
+	/// <summary>In a list row, the nth element (1 the first) the command can act on.</summary>
+	static Element InRow(Item it, Func<Element, bool> fits, int nth = 1)
 	{
 		var (_, _, root) = Rows(it.El).ElementAt(it.Row);
-		return Descendants(root).FirstOrDefault(fits);
+		return Descendants(root).Where(fits).ElementAtOrDefault(nth - 1);
 	}
 
 	static IEnumerable<Element> Descendants(Element e) =>
 		new[] { e }.Concat(Children(e).Where(c => c is not VisualElement { IsVisible: false }).SelectMany(Descendants));
 
-	static void Act(string target, Func<Element, bool> fits, Action<Element> act, string what)
+	static void Act(string target, Func<Element, bool> fits, Action<Element> act, string what, int nth = 1)
 	{
 		var it = Find(target, fits);
 		if (it == null) return;
-		var el = it.Row >= 0 ? InRow(it, fits) : it.El;
+		var el = it.Row >= 0 ? InRow(it, fits, nth) : it.El;
 		if (el == null || !fits(el)) { Console.WriteLine($"  (\"{target}\" cannot {what})"); return; }
 		if (el is VisualElement { IsEnabled: false } && el is not Label) { Console.WriteLine($"  (\"{target}\" is disabled)"); return; }
 		act(el);
@@ -265,12 +265,12 @@ static class Screen
 		else ((SearchBar)e).OnSearchButtonPressed();
 	}, "be completed");
 
-	public static void Toggle(string target) => Act(target, e => e is Switch or CheckBox or RadioButton, e =>
+	public static void Toggle(string target, int nth = 1) => Act(target, e => e is Switch or CheckBox or RadioButton, e =>
 	{
 		if (e is Switch s) s.IsToggled = !s.IsToggled;
 		else if (e is CheckBox c) c.IsChecked = !c.IsChecked;
 		else ((RadioButton)e).IsChecked = true;
-	}, "be toggled");
+	}, "be toggled", nth);
 
 	public static void SetDate(string target, DateTime date) => Act(target, e => e is DatePicker, e => ((DatePicker)e).Date = date, "take a date");
 	public static void SetTime(string target, TimeSpan time) => Act(target, e => e is TimePicker, e => ((TimePicker)e).Time = time, "take a time");

@@ -44,8 +44,8 @@ public class CrewTests
         string members = phone.Until("AddCrewTimeCardPage", Then(NightCard, "tap Next"));
         Assert.Contains("E102 - Carl Diaz · switch off · switch on", members);
         Assert.Contains("E103 - Dana Evans · switch off · switch on", members);
-        // E102 stands down; E103 gets the role Fitter, a higher-duties rate and a TIL code.
-        phone.Until("Overtime to time in lieu", "toggle CrewListView[0]", "pick CrewListView 1", "tap btnRoleSearch",
+        // E102, found by a search and saved, stands down; E103 gets the role Fitter, a higher-duties rate and a TIL code.
+        phone.Until("Overtime to time in lieu", "type search carl", "tap Save", "toggle CrewListView[0]", "type search", "pick CrewListView 1", "tap btnRoleSearch",
             "pick PickerList 0", "type #2 12.5", "tap btnTILSearch", "pick PickerList 0", "tap Save");
         // A detail booked across midnight (04:00), then edited to the whole shift less lunch.
         phone.Until("Training · 04:00", Then(new[] { "tap Card Details" }, IndirectDetail("22:00", "02:00")));
@@ -80,18 +80,23 @@ public class CrewTests
     {
         using var phone = new Phone(app.Api, app.Synced);
         phone.Until("Training · 04:00", Then(Then(NightCard, "tap Next", "tap Card Details"), IndirectDetail("22:00", "02:00")));
-        phone.Until("Training · 03:30", IndirectDetail("02:30", "06:00"));
+        // 23:00-01:00 lies within 22:00-02:00 on the night card's timeline.
+        phone.Until("Time Details overlapping", IndirectDetail("23:00", "01:00"));
+        phone.Until("Training · 03:30", Then(new[] { "answer Ok", "back" }, IndirectDetail("02:30", "06:00")));
         // The checked detail is deleted; the other stays.
         string left = phone.Until("lsCrewTimeDetails (1 rows)", "toggle lsCrewTimeDetails[0]", "tap fabBtnDeleteDetail");
         Assert.Contains("Training · 03:30", left);
         phone.Until("lvCrewTimeCards (1 rows)", "back", "back", "back");
-        phone.Until("lvCrewTimeCards (0 rows)", "tap lvCrewTimeCards[0]", "answer Yes");
+        // After a search, the list still follows the cards: the deleted one goes, a new one comes.
+        phone.Until("lvCrewTimeCards (0 rows)", "type search night", "type search", "tap lvCrewTimeCards[0]", "answer Yes");
+        phone.Until("Workshop crew - ", Then(NewCard(0), "tap Next", "back", "back"));
         phone.Quit();
 
         using var data = Data(phone);
-        Assert.Empty(data.Table<CrewTimeCard>().ToList());
+        var card = Assert.Single(data.Table<CrewTimeCard>().ToList());
+        Assert.Equal("CREW-A", card.CrewCode);
         Assert.Empty(data.Table<CrewTimeDetails>().ToList());
-        Assert.Empty(data.Table<CrewEmployee>().ToList());
+        Assert.All(data.Table<CrewEmployee>().ToList(), x => Assert.Equal(card.CrewTimeCardID, x.CrewTimeCardID));
     }
 
     [Fact]

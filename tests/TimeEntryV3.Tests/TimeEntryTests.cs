@@ -186,4 +186,23 @@ public class TimeEntryTests
         Assert.Matches(@"\[0\] checkbox off · PRJ-1001 - Depot Upgrade · 02:00\s+\[1\] checkbox off · JOB-5001 · 01:00\s+\[2\] checkbox off · Training · 01:00",
             After(shown, "tap Save", refusals.Length + 1));
     }
+
+    [Fact]
+    public void CardsKeepTheirMinutesDetailsCrossMidnightOnANightCardAndTimeTypesFollowTheRole()
+    {
+        // The week opened from Home; E100's detail first as Crew Leader, then as Fitter; then E103's night card (22:00-06:00).
+        string shown = Run(new[] { "pick menu 4", "tap View Time Detail", "tap #6", "tap #6",
+                "time ClockIn 07:20", "time ClockOut 15:20", "tap Save", "tap #6", "back",
+                "tap #10", "pick TbPage 2", "time TimeClkinHoursInD 07:20", "time TimeClkoutHoursInD 07:40", "tap #2", "pick PickerList 0",
+                "tap #4", "back", "tap #3", "pick PickerList 1", "tap #4", "pick PickerList 0", "tap Save",
+                "pick menu 5", "pick MasterListView 3", "tap Switch", "tap View Time Detail" }
+            .Concat(NewCard).Concat(Indirect("22:00", "02:00")).Concat(Indirect("23:00", "01:00")).ToArray());
+        Assert.Contains("── AddTimeCardPageNew2 \"Add Time Card\"  (MasterDetailPage1 › navigation 3 deep)", After(shown, "tap #6", 2));
+        Assert.Matches(@"time ClockIn 07:20[\s\S]*time ClockOut 15:20", After(shown, "tap #6", 3));
+        Assert.Matches(@"list PickerList \(2 rows\)\s+\[0\] Normal time\s+\[1\] Overtime x1.5", After(shown, "tap #4"));
+        Assert.Matches(@"list PickerList \(1 rows\)\s+\[0\] Normal time\n", After(shown, "tap #4", 2));
+        Assert.Contains("[0] checkbox off · Training · 00:20", After(shown, "tap Save", 2));
+        Assert.Contains("[0] checkbox off · Training · 04:00", After(shown, "tap Save", 4));
+        Assert.Contains("! alert \"Warning\": \"Time Details overlapping\"", After(shown, "tap Save", 5));
+    }
 }

@@ -379,7 +379,7 @@ public class CrewEmployeeViewModel : BaseViewModel
             IsValidReady = false;
             // RemainingHours is decimal hours; 2.5 becomes 2 h 30 min and shows as "2:30". Minutes
             // are not zero-padded, so 2.05 hours shows as "2:3".
-            TimeSpan ts = TimeSpan.FromHours((double)crewTimeCardRow.RemainingHours);
+            TimeSpan ts = TimeSpan.FromMinutes(Math.Round((double)crewTimeCardRow.RemainingHours * 60));
             string displayTimeFormat = string.Format("{0}:{1}", ts.Hours, ts.Minutes);
 
             IsValidResultPhase = "Time Details are incomplete. " + displayTimeFormat + " hrs pending";

@@ -373,7 +373,7 @@ public class CrewTimeCardViewModel : BaseViewModel
                     // each detail's paid hours.
                     foreach (var timeDet in TimeDetData.Where(x => x.CrewTimeCardID == timeEntryTable.CrewTimeCardID))
                     {
-                        TimeSpan durTest = GetDuration(TimeSpan.FromHours((double)timeDet.ClockInTime), TimeSpan.FromHours((double)timeDet.ClockOutTime), TimeSpan.FromHours((double)timeEntryTable.LunchStart), TimeSpan.FromHours((double)timeEntryTable.LunchEnd), timeEntryTable.LunchStatus);
+                        TimeSpan durTest = GetDuration(TimeSpan.FromMinutes(Math.Round((double)timeDet.ClockInTime * 60)), TimeSpan.FromMinutes(Math.Round((double)timeDet.ClockOutTime * 60)), TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.LunchStart * 60)), TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.LunchEnd * 60)), timeEntryTable.LunchStatus);
                         timeDet.LaborHours = (decimal)durTest.TotalHours;
                         dbTimeDet.UpdateContact(timeDet);
                     }
@@ -529,7 +529,7 @@ public class CrewTimeCardViewModel : BaseViewModel
                 IsValidSubmit = false;
                 // Pending hours are shown as hours and minutes, e.g. 1.5 shows as 1:30. Minutes
                 // are not zero-padded, so 1.05 shows as 1:3.
-                TimeSpan tt = TimeSpan.FromHours((double)timeEntryTable.RemainingHours);
+                TimeSpan tt = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.RemainingHours * 60));
                 string answer = string.Format("{0}:{1}",
                         tt.Hours,
                         tt.Minutes);
@@ -781,23 +781,23 @@ public class CrewTimeCardViewModel : BaseViewModel
 
             _timeCardDate = timeEntryTable.ClockInDate;
             OnPropertyChanged(nameof(TimeCardDate));
-            _clockInTime = TimeSpan.FromHours((double)timeEntryTable.ClockInTime);
+            _clockInTime = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.ClockInTime * 60));
             OnPropertyChanged(nameof(ClockInTime));
-            _clockOutTime = TimeSpan.FromHours((double)timeEntryTable.ClockOutTime);
+            _clockOutTime = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.ClockOutTime * 60));
             OnPropertyChanged(nameof(ClockOutTime));
-            _duration = TimeSpan.FromHours((double)timeEntryTable.Duration);
+            _duration = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.Duration * 60));
             OnPropertyChanged(nameof(Duration));
             // Negative remaining hours are not shown, so Remaining keeps its previous value.
             if (timeEntryTable.RemainingHours >= 0)
             {
-                _remaining = TimeSpan.FromHours((double)timeEntryTable.RemainingHours);
+                _remaining = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.RemainingHours * 60));
                 OnPropertyChanged(nameof(Remaining));
             }
             _lunchStatus = timeEntryTable.LunchStatus;
             OnPropertyChanged(nameof(LunchStatus));
-            _lunchStartTime = TimeSpan.FromHours((double)timeEntryTable.LunchStart);
+            _lunchStartTime = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.LunchStart * 60));
             OnPropertyChanged(nameof(LunchStartTime));
-            _lunchEndTime = TimeSpan.FromHours((double)timeEntryTable.LunchEnd);
+            _lunchEndTime = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.LunchEnd * 60));
             OnPropertyChanged(nameof(LunchEndTime));
             _standDown = timeEntryTable.StandDown;
             OnPropertyChanged(nameof(StandDown));
@@ -828,7 +828,7 @@ public class CrewTimeCardViewModel : BaseViewModel
             timeEntryTable = timeCard;
             if (timeEntryTable.RemainingHours >= 0)
             {
-                _remaining = TimeSpan.FromHours((double)timeEntryTable.RemainingHours);
+                _remaining = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.RemainingHours * 60));
                 OnPropertyChanged(nameof(Remaining));
             }
         }

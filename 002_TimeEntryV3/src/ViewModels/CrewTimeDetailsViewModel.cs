@@ -262,7 +262,7 @@ public class CrewTimeDetailsViewModel : BaseViewModel
     public string SelectedRoleCodeID
     {
         get { return _selectedRoleCodeID; }
-        set { _selectedRoleCodeID = value; OnPropertyChanged("SelectedRoleCodeID"); }
+        set { _selectedRoleCodeID = value; OnPropertyChanged("SelectedRoleCodeID"); FilterEmpTimeType(value); }
     }
     public string SelectedRoleCodeDesc
     {
@@ -581,6 +581,9 @@ public class CrewTimeDetailsViewModel : BaseViewModel
         //Validate Clock In/Out Time is falling inbetween
         DatabaseRepositary<CrewTimeDetails> Detaildb = new DatabaseRepositary<CrewTimeDetails>();
         var detailRecords = Detaildb.GetAllContactsData().Where(x => x.Company == Session.Company && x.CrewTimeCardID == _timeCardID);
+        // Times are compared on the card's own timeline: a time before the card's clock-in counts
+        // as the next day, so on a 22:00 card 01:00 comes after 23:00.
+        decimal OnCard(decimal hours) => Record != null && hours < Record.ClockInTime ? hours + 24 : hours;
         foreach (var detailEntry in detailRecords)
         {
             var ExistingInHrs = detailEntry.ClockInTime;
@@ -595,7 +598,7 @@ public class CrewTimeDetailsViewModel : BaseViewModel
                 // ends do not count, so an entry ending at 10.0 and one starting at 10.0 pass.
                 // Example: new 9.5 to 11.0 against existing 10.0 to 12.0 gives 9.5 < 12.0 and 10.0
                 // < 11.0, so it is rejected.
-                if ((Convert.ToDecimal(_clockInTime.TotalHours) < ExistingOutHrs) && (ExistingInHrs < Convert.ToDecimal(_clockOutTime.TotalHours)))
+                if ((OnCard(Convert.ToDecimal(_clockInTime.TotalHours)) < OnCard(ExistingOutHrs)) && (OnCard(ExistingInHrs) < OnCard(Convert.ToDecimal(_clockOutTime.TotalHours))))
                 {
                     IsValidTimeDetails = false;
                     TimeDetailsResultPhase = "Time Details overlapping";
@@ -1106,7 +1109,7 @@ public class CrewTimeDetailsViewModel : BaseViewModel
             // This records the entry's current hours so validation can add them back to the card's
             // remaining hours while it is edited.
             PreviousTimeHrsBooked = Record.LaborHours;
-            _bookedHours = TimeSpan.FromHours(Convert.ToDouble(Record.LaborHours));
+            _bookedHours = TimeSpan.FromMinutes(Math.Round((double)Record.LaborHours * 60));
             OnPropertyChanged(nameof(BookedHours));
 
             DatabaseRepositary<CrewTimeCard> Headerdb = new DatabaseRepositary<CrewTimeCard>();
@@ -1120,7 +1123,7 @@ public class CrewTimeDetailsViewModel : BaseViewModel
                 // are shown as zero, because the display uses a non-negative TimeSpan.
                 if (RemningTimeDec >= 0)
                 {
-                    RemainingHours = TimeSpan.FromHours(Convert.ToDouble(RemningTimeDec));
+                    RemainingHours = TimeSpan.FromMinutes(Math.Round((double)RemningTimeDec * 60));
                 }
                 else
                 {
@@ -1140,10 +1143,10 @@ public class CrewTimeDetailsViewModel : BaseViewModel
                 }
             }
 
-            _clockInTime = TimeSpan.FromHours(Convert.ToDouble(Record.ClockInTime));
+            _clockInTime = TimeSpan.FromMinutes(Math.Round((double)Record.ClockInTime * 60));
             OnPropertyChanged(nameof(ClockInTime));
 
-            _clockOutTime = TimeSpan.FromHours(Convert.ToDouble(Record.ClockOutTime));
+            _clockOutTime = TimeSpan.FromMinutes(Math.Round((double)Record.ClockOutTime * 60));
             OnPropertyChanged(nameof(ClockOutTime));
 
             _remarks = Record.LaborNote != null ? Record.LaborNote : "";
@@ -1251,7 +1254,7 @@ public class CrewTimeDetailsViewModel : BaseViewModel
             {
                 // The "hh" format wraps at 24 hours and drops days. An entry of 25.5 hours lists
                 // as 01:30.
-                TimeSpan timeSpan = TimeSpan.FromHours((Double)timeDetailRecord.LaborHours);
+                TimeSpan timeSpan = TimeSpan.FromMinutes(Math.Round((double)timeDetailRecord.LaborHours * 60));
                 // Only one of project name, job number and indirect description is filled for each
                 // kind, so concatenating them shows whichever applies.
                 timeDetailsList.Add(new CrewTimeDetailsListView(timeDetailRecord.CrewTimeDetailID, timeDetailRecord.CrewTimeCardID, timeDetailRecord.ProjectName + timeDetailRecord.JobNum

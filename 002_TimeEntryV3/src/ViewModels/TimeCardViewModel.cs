@@ -387,7 +387,7 @@ namespace TimeEntryV3.ViewModels
                         // copied onto the detail, so the details follow the edited card.
                         foreach (TimeDetails timeDetail in timeDetails.Where(x => x.TimeCardID == timeEntryTable.TimeCardID))
                         {
-                            TimeSpan timeDiff = GetDuration(TimeSpan.FromHours((double)timeDetail.ClockInTime), TimeSpan.FromHours((double)timeDetail.ClockOutTime), TimeSpan.FromHours((double)timeEntryTable.LunchStart), TimeSpan.FromHours((double)timeEntryTable.LunchEnd)
+                            TimeSpan timeDiff = GetDuration(TimeSpan.FromMinutes(Math.Round((double)timeDetail.ClockInTime * 60)), TimeSpan.FromMinutes(Math.Round((double)timeDetail.ClockOutTime * 60)), TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.LunchStart * 60)), TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.LunchEnd * 60))
                                                            , timeEntryTable.LunchStatus);
                             timeDetail.LaborHours = (decimal)timeDiff.TotalHours;
                             timeDetail.HeaderClockInDate = timeEntryTable.ClockInDate;
@@ -672,7 +672,7 @@ namespace TimeEntryV3.ViewModels
                         // Remaining hours are turned into hours and minutes for the message.
                         // Minutes are not zero-padded, so 1.5 hours shows as "1:30" and 1.05 hours
                         // as "1:3".
-                        TimeSpan timeSpent = TimeSpan.FromHours((double)timeEntryTable.RemainingHours);
+                        TimeSpan timeSpent = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.RemainingHours * 60));
                         string timeSpentString = string.Format("{0}:{1}", timeSpent.Hours, timeSpent.Minutes);
                         ValidSubmitResultPhase = "Time Details are incomplete. " + timeSpentString + " hrs pending";
                         return;
@@ -765,7 +765,7 @@ namespace TimeEntryV3.ViewModels
                             {
                                 IsTCCrewSubmit = false;
                                 countNotSubmitted++;
-                                TimeSpan timeSpent = TimeSpan.FromHours((double)timeCard.RemainingHours);
+                                TimeSpan timeSpent = TimeSpan.FromMinutes(Math.Round((double)timeCard.RemainingHours * 60));
                                 string timeSpentString = string.Format("{0}:{1}", timeSpent.Hours, timeSpent.Minutes);
                                 SubmitTCCrewResultPhase = "Time Details are incomplete. " + timeSpentString + " hrs pending";
                             }
@@ -1028,30 +1028,30 @@ namespace TimeEntryV3.ViewModels
                     _timeCardDate = timeEntryTable.ClockInDate;
                     OnPropertyChanged(nameof(TimeCardDate));
 
-                    _clockInTime = TimeSpan.FromHours((double)timeEntryTable.ClockInTime);
+                    _clockInTime = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.ClockInTime * 60));
                     OnPropertyChanged(nameof(ClockInTime));
 
-                    _clockOutTime = TimeSpan.FromHours((double)timeEntryTable.ClockOutTime);
+                    _clockOutTime = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.ClockOutTime * 60));
                     OnPropertyChanged(nameof(ClockOutTime));
 
-                    _duration = TimeSpan.FromHours((double)timeEntryTable.Duration);
+                    _duration = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.Duration * 60));
                     OnPropertyChanged(nameof(Duration));
 
                     // A negative remaining value, possible on stand-down cards, is not shown, and
                     // the previous Remaining stays in place.
                     if (timeEntryTable.RemainingHours >= 0)
                     {
-                        _remaining = TimeSpan.FromHours((double)timeEntryTable.RemainingHours);
+                        _remaining = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.RemainingHours * 60));
                         OnPropertyChanged(nameof(Remaining));
                     }
 
                     _lunchStatus = timeEntryTable.LunchStatus;
                     OnPropertyChanged(nameof(LunchStatus));
 
-                    _lunchStartTime = TimeSpan.FromHours((double)timeEntryTable.LunchStart);
+                    _lunchStartTime = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.LunchStart * 60));
                     OnPropertyChanged(nameof(LunchStartTime));
 
-                    _lunchEndTime = TimeSpan.FromHours((double)timeEntryTable.LunchEnd);
+                    _lunchEndTime = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.LunchEnd * 60));
                     OnPropertyChanged(nameof(LunchEndTime));
 
                     _standDown = timeEntryTable.StandDown;

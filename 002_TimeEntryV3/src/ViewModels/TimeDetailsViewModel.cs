@@ -626,6 +626,8 @@ namespace TimeEntryV3.ViewModels
             {
                 _selectedRoleCodeID = value;
                 OnPropertyChanged(nameof(SelectedRoleCodeID));
+                // The time types offered are the employee's own for this role.
+                FilterEmpTimeType(value);
             }
         }
 
@@ -742,7 +744,7 @@ namespace TimeEntryV3.ViewModels
             var dataTimetype = databaseRepositaryTimetype.GetAllContactsData().Where(x => x.Company == Session.Company);
             if (dataTimetype != null)
             {
-                // Unlike FilterEmpTimeType, this list is not narrowed to the employee or role.
+                // Not yet narrowed to the employee or role: setting a role calls FilterEmpTimeType.
                 TimeTypeCodeList = dataTimetype.Cast<TimeTypeCode>().ToList();
             }
 
@@ -834,6 +836,9 @@ namespace TimeEntryV3.ViewModels
 
             DatabaseRepositary<TimeDetails> databaseRepository1 = new DatabaseRepositary<TimeDetails>();
             var AllTimeDetails = databaseRepository1.GetAllContactsData().Where(x => x.Company == Session.Company && x.TimeCardID == _timeCardID);
+            // Times are compared on the card's own timeline: a time before the card's clock-in
+            // counts as the next day, so on a 22:00 card 01:00 comes after 23:00.
+            decimal OnCard(decimal hours) => CurrentTC != null && hours < CurrentTC.ClockInTime ? hours + 24 : hours;
             foreach (TimeDetails td in AllTimeDetails)
             {
                 var TDClockInTime = td.ClockInTime;
@@ -846,8 +851,8 @@ namespace TimeEntryV3.ViewModels
                 {
                     // Half-open interval test in decimal hours. Spans that only touch, such as
                     // 8.0–10.0 and 10.0–12.0, do not count as overlapping.
-                    if (Convert.ToDecimal(_clockInTime.TotalHours) < TDClockOutTime
-                        && TDClockInTime < Convert.ToDecimal(_clockOutTime.TotalHours))
+                    if (OnCard(Convert.ToDecimal(_clockInTime.TotalHours)) < OnCard(TDClockOutTime)
+                        && OnCard(TDClockInTime) < OnCard(Convert.ToDecimal(_clockOutTime.TotalHours)))
                     {
                         IsValidTimeDetails = false;
                         TimeDetailsResultPhase = "Time Details overlapping";
@@ -1374,7 +1379,7 @@ namespace TimeEntryV3.ViewModels
                 // This is kept so ValidateTimeDetails can add the row's own hours back to the
                 // card's remaining hours.
                 PreviousTimeHrsBooked = data.LaborHours;
-                _bookedHours = TimeSpan.FromHours((double)data.LaborHours);
+                _bookedHours = TimeSpan.FromMinutes(Math.Round((double)data.LaborHours * 60));
                 OnPropertyChanged(nameof(BookedHours));
 
                 DatabaseRepositary<TimeCard> databaseRepository1 = new DatabaseRepositary<TimeCard>();
@@ -1384,7 +1389,7 @@ namespace TimeEntryV3.ViewModels
                     var dt5 = AllTC.Where(x => x.TimeCardID == _timeCardID).Select(x => x.RemainingHours).FirstOrDefault();
                     // A card that is overbooked shows zero remaining instead of a negative span.
                     if (dt5 >= 0)
-                        RemainingHours = TimeSpan.FromHours((double)dt5);
+                        RemainingHours = TimeSpan.FromMinutes(Math.Round((double)dt5 * 60));
                     else
                         RemainingHours = TimeSpan.FromHours(0);
 
@@ -1400,10 +1405,10 @@ namespace TimeEntryV3.ViewModels
 
                 }
 
-                _clockInTime = TimeSpan.FromHours((double)data.ClockInTime);
+                _clockInTime = TimeSpan.FromMinutes(Math.Round((double)data.ClockInTime * 60));
                 OnPropertyChanged(nameof(ClockInTime));
 
-                _clockOutTime = TimeSpan.FromHours((double)data.ClockOutTime);
+                _clockOutTime = TimeSpan.FromMinutes(Math.Round((double)data.ClockOutTime * 60));
                 OnPropertyChanged(nameof(ClockOutTime));
 
                 _remarks = data.LaborNote != null ? data.LaborNote : "";

@@ -609,7 +609,7 @@ namespace TimeEntryV3.ViewModels
       decimal labourhours = TimeCardList.Where(x => x.ClockInDate.Date == dateTime.Date ).Select(x => x.Duration).FirstOrDefault();
       status = TimeCardList.Where(x => x.ClockInDate.Date == dateTime.Date).Select(x => x.TimeCardStatus).FirstOrDefault();
       decihours = labourhours;
-      TimeSpan timeSpan = TimeSpan.FromHours(Convert.ToDouble(labourhours));
+      TimeSpan timeSpan = TimeSpan.FromMinutes(Math.Round((double)labourhours * 60));
       // "hh" wraps at 24 hours, so a 25.5-hour duration shows as "01:30". Fractions convert to
       // minutes, e.g. 7.75 gives "07:45".
       return timeSpan.ToString(@"hh\:mm");
@@ -624,7 +624,7 @@ namespace TimeEntryV3.ViewModels
       timedetailPageView = new List<TimeWeeklyPageView>();
       foreach (var x in TimeDetailsList)
       {
-        TimeSpan timeSpan = TimeSpan.FromHours((double)x.LaborHours);       
+        TimeSpan timeSpan = TimeSpan.FromMinutes(Math.Round((double)x.LaborHours * 60));       
         timedetailPageView.Add(new TimeWeeklyPageView
         {
           AutoID = x.TimeDetailID,

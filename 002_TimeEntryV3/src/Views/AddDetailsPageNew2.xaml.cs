@@ -41,7 +41,7 @@ namespace TimeEntryV3.Views
             timeDetailsViewModel.EmployeeList = selectedEmployeeList;
             timeDetailsViewModel.TimeCardID = timeCardID;
             timeDetailsViewModel.ClockInDate = date;
-            timeDetailsViewModel.RemainingHours = remainingHours >= 0 ? TimeSpan.FromHours((double)remainingHours) : TimeSpan.FromHours(0);
+            timeDetailsViewModel.RemainingHours = remainingHours >= 0 ? TimeSpan.FromMinutes(Math.Round((double)remainingHours * 60)) : TimeSpan.FromHours(0);
             timeDetailsViewModel.FillHeaderValues();
         }
 
@@ -55,17 +55,14 @@ namespace TimeEntryV3.Views
         /// <summary>
         /// Booked hours are clock-out less clock-in, read from the view model that the in and out
         /// pickers of every tab are bound to, less the card's lunch (read by FillHeaderValues) as
-        /// the card's save recalculates each detail's labour hours. An out time before the in time
-        /// books nothing, which ValidateTimeDetails refuses as zero.
+        /// the card's save recalculates each detail's labour hours: an out time before the in time
+        /// runs past midnight. Equal times book nothing, which ValidateTimeDetails refuses as zero.
         /// </summary>
         private void SetBookedHours()
         {
             TimeDetailsViewModel timeDetailsViewModel = BindingContext as TimeDetailsViewModel;
-            if (timeDetailsViewModel.ClockOutTime >= timeDetailsViewModel.ClockInTime)
-                timeDetailsViewModel.BookedHours = TimeCardViewModel.GetDuration(timeDetailsViewModel.ClockInTime, timeDetailsViewModel.ClockOutTime,
-                    TimeSpan.FromHours((double)timeDetailsViewModel.HeaderLunchStart), TimeSpan.FromHours((double)timeDetailsViewModel.HeaderLunchEnd), timeDetailsViewModel.HeaderLunchStatus);
-            else
-                timeDetailsViewModel.BookedHours = TimeSpan.FromHours(0);
+            timeDetailsViewModel.BookedHours = TimeCardViewModel.GetDuration(timeDetailsViewModel.ClockInTime, timeDetailsViewModel.ClockOutTime,
+                TimeSpan.FromMinutes(Math.Round((double)timeDetailsViewModel.HeaderLunchStart * 60)), TimeSpan.FromMinutes(Math.Round((double)timeDetailsViewModel.HeaderLunchEnd * 60)), timeDetailsViewModel.HeaderLunchStatus);
         }
 
         private void TimeClkinHoursProj_PropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -18,9 +18,9 @@ public partial class TimeWeeklyView : ContentPage
             // Null and empty company both count as no selection.
             if (Session.Company != null && Session.Company != "")
             {
-                // Pushes only when this page is alone on the stack, so a repeated tap while a card
-                // is already open adds no second page.
-                if (Navigation.NavigationStack.Count == 1)
+                // Pushes only when this page is the top of its stack, wherever it was pushed from,
+                // so a repeated tap while a card is already open adds no second page.
+                if (Navigation.NavigationStack[Navigation.NavigationStack.Count - 1] == this)
                 {
                     AddTimeCardPageNew2 itemDetailPage = new AddTimeCardPageNew2(dt.Date, false, "", (List<CrewEmployeeListView>)null);
                     // The page is built before the check so HasShift can be read; without a shift

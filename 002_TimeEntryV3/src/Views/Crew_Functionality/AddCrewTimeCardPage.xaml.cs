@@ -32,15 +32,24 @@ public partial class AddCrewTimeCardPage : ContentPage
             // Reloads the employee list after saving so the page shows the stored state; save is
             // skipped entirely when the card is not editable.
             vm.GetEmployeeList(vm.CurrentCrewCardID);
+            ShowEmployees();
         }
     }
 
     void Search_TextChanged(System.Object sender, Microsoft.Maui.Controls.TextChangedEventArgs e)
     {
+        ShowEmployees();
+    }
+
+    /// <summary>
+    /// Filtering replaces ItemsSource with a copy of the view model's current list under the
+    /// search text, so it runs again after the list is reloaded; clearing the search restores
+    /// every employee.
+    /// </summary>
+    void ShowEmployees()
+    {
         var list = (BindingContext as CrewEmployeeViewModel).CrewEmployeeList;
-        // Filtering replaces ItemsSource with a copy and leaves the view model's list untouched,
-        // so clearing the search restores every employee.
-        CrewListView.ItemsSource = list.Where(x => x.Display.ToLower().Contains(e.NewTextValue.ToLower())).ToList();
+        CrewListView.ItemsSource = list.Where(x => x.Display.ToLower().Contains((search.Text ?? "").ToLower())).ToList();
     }
 
     void CrewListView_ItemTapped(System.Object sender, Microsoft.Maui.Controls.ItemTappedEventArgs e)

@@ -30,7 +30,7 @@ public partial class AddTimeDetailsPage : TabbedPage
 		viewModel.EmployeeList = selectedEmployeeList;
 		viewModel.TimeCardID = crewTimeCardID;
 		viewModel.ClockInDate = date;
-		viewModel.RemainingHours = remainingHours >= 0 ? TimeSpan.FromHours((double)remainingHours) : TimeSpan.FromHours(0);
+		viewModel.RemainingHours = remainingHours >= 0 ? TimeSpan.FromMinutes(Math.Round((double)remainingHours * 60)) : TimeSpan.FromHours(0);
 		// The save copies stand-down and TIL from the card header read here.
 		viewModel.FillHeaderValues();
 	}
@@ -66,7 +66,7 @@ public partial class AddTimeDetailsPage : TabbedPage
 	void SetBookedHours()
 	{
 		viewModel.BookedHours = CrewTimeCardViewModel.GetDuration(viewModel.ClockInTime, viewModel.ClockOutTime,
-			TimeSpan.FromHours((double)viewModel.HeaderLunchStart), TimeSpan.FromHours((double)viewModel.HeaderLunchEnd), viewModel.HeaderLunchStatus);
+			TimeSpan.FromMinutes(Math.Round((double)viewModel.HeaderLunchStart * 60)), TimeSpan.FromMinutes(Math.Round((double)viewModel.HeaderLunchEnd * 60)), viewModel.HeaderLunchStatus);
 	}
 	
 	#region Project

@@ -22,10 +22,16 @@ public partial class CrewBookingPage : ContentPage
 	}
 	private void Search_TextChanged(object sender, TextChangedEventArgs e)
 	{
+		ShowCards();
+	}
+	/// <summary>
+	/// Filters the view model's current cards case-insensitively by the search text into a snapshot
+	/// list, so it runs again wherever the cards are reloaded: after a delete and on appearing.
+	/// </summary>
+	private void ShowCards()
+	{
 		var listcrew = (this.BindingContext as CrewTimeBookingViewModel).CrewTimeCardsList;
-		// Filters case-insensitively and replaces ItemsSource with a snapshot list, so the binding
-		// to CrewTimeCardsList is dropped until the page rebinds it.
-		lvCrewTimeCards.ItemsSource = listcrew.Where(x => x.Display.ToLower().Contains(e.NewTextValue.ToLower())).ToList();
+		lvCrewTimeCards.ItemsSource = listcrew.Where(x => x.Display.ToLower().Contains((search.Text ?? "").ToLower())).ToList();
 	}
 	private void Button_Clicked(object sender, EventArgs e)
 	{
@@ -44,6 +50,7 @@ public partial class CrewBookingPage : ContentPage
 			if (await DisplayAlert(TimeEntryV3.Resources.MessageTitle.Warning, "Are you sure you want to delete the crew Entry", "Yes", "No"))
 			{
 				(this.BindingContext as CrewTimeBookingViewModel).DeleteCrewTimeCardCommand.Execute(crewTimeCardID);
+				ShowCards();
 			}
 		}
 	}
@@ -67,5 +74,6 @@ public partial class CrewBookingPage : ContentPage
 		var vm = this.BindingContext as CrewTimeBookingViewModel;
 		// Reloads cards each time the page shows, so edits made on pushed pages appear on return.
 		vm.GetCrewTimeCard();
+		ShowCards();
 	}
 }
