@@ -205,4 +205,19 @@ public class TimeEntryTests
         Assert.Contains("[0] checkbox off · Training · 04:00", After(shown, "tap Save", 4));
         Assert.Contains("! alert \"Warning\": \"Time Details overlapping\"", After(shown, "tap Save", 5));
     }
+
+    [Fact]
+    public void HoursLeftOnACardAreCountedToTheMinute()
+    {
+        // A 07:00-07:30 card booked 25 then 5 minutes (one more is refused); today's 07:00-15:30 booked one minute short.
+        string shown = Run(new[] { "tap #6", "tap #6", "time ClockOut 07:30", "tap Save" }
+            .Concat(Indirect("07:00", "07:25")).Concat(Indirect("07:25", "07:31")).Concat(new[] { "answer Ok", "back" })
+            .Concat(Indirect("07:25", "07:30")).Concat(new[] { "tap #6", "tap Ready" })
+            .Concat(new[] { "tap #7", "tap #7", "tap Save" }).Concat(Indirect("07:00", "07:20")).Concat(Indirect("07:20", "15:29"))
+            .Concat(new[] { "tap #7", "tap Ready" }).ToArray());
+        Assert.Contains("! alert \"Warning\": \"Booked hours exceeds Time Card Duration\"", After(shown, "tap Save", 3));
+        Assert.Contains("[1] checkbox off · Training · 00:05", After(shown, "tap Save", 4));
+        Assert.Matches(@"^> tap Ready\n── TimeWeeklyView(?![\s\S]*! alert)", After(shown, "tap Ready"));
+        Assert.Contains("! alert \"Warning\": \"Time Details are incomplete. 0:1 hrs pending\"", After(shown, "tap Ready", 2));
+    }
 }

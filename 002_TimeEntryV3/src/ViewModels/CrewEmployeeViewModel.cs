@@ -367,14 +367,14 @@ public class CrewEmployeeViewModel : BaseViewModel
         }
 
         //All are filled for regular shift OR atleast onr is filled for stand by
-        if ((crewTimeCardRow.StandDown == false && crewTimeCardRow.RemainingHours == 0) ||
+        if ((crewTimeCardRow.StandDown == false && Math.Round((double)crewTimeCardRow.RemainingHours * 60) == 0) ||
             (crewTimeCardRow.StandDown == true && crewTimeCardRow.RemainingHours != crewTimeCardRow.Duration))
         {
             //Validate ready
             IsValidReady = true;
             IsValidResultPhase = "Success";
         }
-        else if (crewTimeCardRow.StandDown == false && crewTimeCardRow.RemainingHours != 0)
+        else if (crewTimeCardRow.StandDown == false && Math.Round((double)crewTimeCardRow.RemainingHours * 60) != 0)
         {
             IsValidReady = false;
             // RemainingHours is decimal hours; 2.5 becomes 2 h 30 min and shows as "2:30". Minutes

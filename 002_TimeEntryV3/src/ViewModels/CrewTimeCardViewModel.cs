@@ -332,7 +332,7 @@ public class CrewTimeCardViewModel : BaseViewModel
                 }
                 // A stand-down card may have more booked detail hours than duration; any other
                 // card is rejected here.
-                if (!timeEntryTable.StandDown && timeEntryTable.RemainingHours < 0)
+                if (!timeEntryTable.StandDown && Math.Round((double)timeEntryTable.RemainingHours * 60) < 0)
                 {
                     IsTCSaved = false;
                     SaveTCResultPhase = "Unable to Save. Time Details booked hours is greater than Duration hours";
@@ -516,7 +516,7 @@ public class CrewTimeCardViewModel : BaseViewModel
 
     public Command ValidateSubmitCommand => new(ValidateSubmit);
     /// <summary>
-    /// A normal card can be submitted only when booked detail hours exactly equal its duration. A
+    /// A normal card can be submitted only when booked detail hours equal its duration to the minute. A
     /// stand-down card only needs at least one detail, which it has when remaining hours differ
     /// from duration.
     /// </summary>
@@ -524,7 +524,7 @@ public class CrewTimeCardViewModel : BaseViewModel
     {
         if (!timeEntryTable.StandDown)
         {
-            if (timeEntryTable.RemainingHours != 0)
+            if (Math.Round((double)timeEntryTable.RemainingHours * 60) != 0)
             {
                 IsValidSubmit = false;
                 // Pending hours are shown as hours and minutes, e.g. 1.5 shows as 1:30. Minutes

@@ -546,7 +546,7 @@ public class CrewTimeDetailsViewModel : BaseViewModel
     private void ValidateTimeDetails(string PageName)
     {
         // TimeSpan.TotalHours is converted to decimal hours, so 1h30m becomes 1.5. Every
-        // comparison and stored time below uses this decimal-hours form.
+        // stored time below uses this decimal-hours form, and hours are compared to the minute.
         Decimal BookedHours = Convert.ToDecimal(_bookedHours.TotalHours);
         if (BookedHours <= 0)
         {
@@ -569,7 +569,7 @@ public class CrewTimeDetailsViewModel : BaseViewModel
                 // already deducted from RemainingHours. Example: with 2.0 remaining and an entry
                 // of 3.0 being changed to 4.5, the limit is 5.0, so the edit passes. A new entry
                 // keeps this at 0 unless an earlier load set it.
-                if (BookedHours > Record.RemainingHours + PreviousTimeHrsBooked)
+                if (Math.Round((double)BookedHours * 60) > Math.Round((double)(Record.RemainingHours + PreviousTimeHrsBooked) * 60))
                 {
                     IsValidTimeDetails = false;
                     TimeDetailsResultPhase = "Booked hours exceeds Time Card Duration";
@@ -860,7 +860,7 @@ public class CrewTimeDetailsViewModel : BaseViewModel
                             // which falls after each earlier insert. Example: 8.0 remaining and
                             // 3.0 booked for four selected workers saves two, after which 2.0
                             // remains and the last two are skipped.
-                            if (LabourHrs > ctcRecord.RemainingHours)
+                            if (Math.Round((double)LabourHrs * 60) > Math.Round((double)ctcRecord.RemainingHours * 60))
                             {
                                 SkippedCount++;
                                 continue;

@@ -369,7 +369,7 @@ namespace TimeEntryV3.ViewModels
 
                     // A stand-down card may save with booked hours above its duration, while a
                     // normal card may not.
-                    if (timeEntryTable.StandDown == false && timeEntryTable.RemainingHours < 0)
+                    if (timeEntryTable.StandDown == false && Math.Round((double)timeEntryTable.RemainingHours * 60) < 0)
                     {
                         IsTCSaved = false;
                         SaveTCResultPhase = "Unable to Save. Time Details booked hours is greater than Duration hours";
@@ -655,7 +655,7 @@ namespace TimeEntryV3.ViewModels
         }
 
         /// <summary>
-        /// For a single card, submit needs the booked details to use up every hour exactly. For a
+        /// For a single card, submit needs the booked details to use up every hour to the minute. For a
         /// stand-down card, at least some hours must be booked, which shows up as remaining hours
         /// differing from duration. Crew mode always passes here, and each card is checked in
         /// SubmitTimeCardCrew instead.
@@ -666,7 +666,7 @@ namespace TimeEntryV3.ViewModels
             {
                 if (timeEntryTable.StandDown == false)
                 {
-                    if (timeEntryTable.RemainingHours != 0)
+                    if (Math.Round((double)timeEntryTable.RemainingHours * 60) != 0)
                     {
                         IsValidSubmit = false;
                         // Remaining hours are turned into hours and minutes for the message.
@@ -761,7 +761,7 @@ namespace TimeEntryV3.ViewModels
                             // Same rule as ValidateSubmit for non-stand-down cards. Failures are
                             // counted, and the last message is replaced by the summary below.
                             // Selected members without a card are counted as submitted.
-                            if (timeCard.StandDown == false && timeCard.RemainingHours != 0)
+                            if (timeCard.StandDown == false && Math.Round((double)timeCard.RemainingHours * 60) != 0)
                             {
                                 IsTCCrewSubmit = false;
                                 countNotSubmitted++;

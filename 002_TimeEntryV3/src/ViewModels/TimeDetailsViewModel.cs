@@ -825,7 +825,7 @@ namespace TimeEntryV3.ViewModels
                     // When editing, this row's old hours are added back, because the card's
                     // RemainingHours already has them subtracted. For example, a card with 2.0
                     // left and a row that held 3.0 may be rebooked up to 5.0.
-                    if (txtBokkedHrs > CurrentTC.RemainingHours + PreviousTimeHrsBooked)
+                    if (Math.Round((double)txtBokkedHrs * 60) > Math.Round((double)(CurrentTC.RemainingHours + PreviousTimeHrsBooked) * 60))
                     {
                         IsValidTimeDetails = false;
                         TimeDetailsResultPhase = "Booked hours exceeds Time Card Duration";
@@ -1129,7 +1129,7 @@ namespace TimeEntryV3.ViewModels
                             {
                                 // Unlike the single save, there is no overlap check and nothing is
                                 // added back, since every row here is new.
-                                if (txtBokkedHrs > CurrentTC.RemainingHours)
+                                if (Math.Round((double)txtBokkedHrs * 60) > Math.Round((double)CurrentTC.RemainingHours * 60))
                                 {
                                     cntTotalFailed++;
                                     continue;
