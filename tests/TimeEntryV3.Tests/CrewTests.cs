@@ -107,7 +107,7 @@ public class CrewTests
         phone.Until("Duration cannot be zero", Then(Then(new[] { "answer OK" }, NewCard(1)), "time ClockOut 22:00", "tap Next"));
         phone.Until("Time Details are incomplete. 7:30 hrs pending", "answer Ok", "time ClockOut 06:00", "tap Next", "tap Lock");
         // The whole shift booked (20 minutes, then the rest) and locked: E102 and E103 now have cards that day.
-        phone.Until("TimeWeeklyView", Then(Then(new[] { "answer Ok", "tap Card Details" }, IndirectDetail("22:00", "22:20").Concat(IndirectDetail("22:20", "06:00")).ToArray()),
+        phone.Until("TimeWeeklyView", Then(Then(new[] { "answer Ok", "tap Card Details" }, Then(IndirectDetail("22:00", "22:20"), IndirectDetail("22:20", "06:00"))),
             "back", "tap Lock", "answer Yes"));
         phone.Until("Time Card already exist for the entered date", Then(new[] { "pick menu 6" }, Then(NewCard(1), "tap Next")));
         // CREW-A shares E103.
