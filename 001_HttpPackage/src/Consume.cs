@@ -99,7 +99,7 @@ namespace HttpPackage
             errorMessage = "";
             try
             {
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 client.BaseAddress = new Uri(BaseAddress);
 
                 //Define request data format  
@@ -139,7 +139,7 @@ namespace HttpPackage
             errorMessage = "";
             try
             {
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 client.BaseAddress = new Uri(BaseAddress);
 
                 //Define request data format  
@@ -178,7 +178,7 @@ namespace HttpPackage
             errorMessage = "";
             try
             {
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 client.BaseAddress = new Uri(BaseAddress);
 
                 //Define request data format  
@@ -297,7 +297,7 @@ namespace HttpPackage
             errorMessage = "";
             try
             {
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 client.BaseAddress = new Uri(BaseAddress);
 
                 //Define request data format  

@@ -115,9 +115,13 @@ public class CrewTests
             Then(Then(new[] { "answer Ok", "back" }, NewCard(0)), "tap Next", "tap Lock"));
         // The screen shows the alert's line breaks as ⏎: E103 alone is listed.
         Assert.Contains("\"Time Card already exist for the below employees⏎E103 - Dana Evans⏎\"", refused);
-        phone.Quit();
+        // The locked crew cards go to the server with the members' cards on submit.
+        phone.Until("Time Entries submitted Successfully", "answer Ok", "pick menu 3", "tap Submit");
+        phone.Quit("answer Ok");
 
         using var data = Data(phone);
         Assert.Equal(new[] { "E102", "E103" }, data.Table<TimeCard>().ToList().Select(x => x.EmployeeID).OrderBy(x => x));
+        using var server = new SQLiteConnection(Path.Combine(app.Api.DataDir, "timeentry-api.db"));
+        Assert.NotEqual(0, server.ExecuteScalar<int>("SELECT count(*) FROM CrewTimeCard WHERE CrewCode = 'CREW-N'"));
     }
 }

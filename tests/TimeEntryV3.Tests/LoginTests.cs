@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -76,6 +77,14 @@ public class LoginTests
             // The refused PIN's boxes are cleared.
             Assert.Matches(@"entry a1 = \(password\)\s+entry a2 = \(password\)\s+entry a3 = \(password\)\s+entry a4 = \(password\)",
                 shown.Substring(shown.LastIndexOf("> tap BtnLogin")));
+        }
+        // A mail server that fails to send the code: its error is shown and the user ID page stays.
+        using (var api = new ApiServer())
+        {
+            Directory.CreateDirectory(api.MailFile);
+            using var phone = new Phone(api);
+            string shown = phone.Until("500 (Internal Server Error)", "wait 3", "type EmailID ben.cole@example.com", "tap BtnRegister");
+            Assert.Matches(@"── RegisterEmailPage[^─]*$", shown);
         }
     }
 }

@@ -1,10 +1,13 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Text.Json.Nodes;
+using SQLite;
+using TimeEntryV3.Models;
 using Xunit;
 
 /// <summary>
@@ -18,13 +21,35 @@ public class MenuTests
 
     public MenuTests(AppFixture app) => this.app = app;
 
+    static HttpClient Client()
+    {
+        var http = new HttpClient();
+        http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic",
+            Convert.ToBase64String(Encoding.UTF8.GetBytes($"{ApiServer.UserName}:{ApiServer.Password}")));
+        return http;
+    }
+
     /// <summary>The API stand-in's rows of one controller.</summary>
     JsonArray Records(string controller)
     {
-        using var http = new HttpClient();
-        http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic",
-            Convert.ToBase64String(Encoding.UTF8.GetBytes($"{ApiServer.UserName}:{ApiServer.Password}")));
+        using var http = Client();
         return (JsonArray)JsonNode.Parse(http.GetStringAsync($"{app.Api.BaseUrl}/{ApiServer.BaseAPI}/api/{controller}/GetAllRecords").Result)!;
+    }
+
+    /// <summary>
+    /// An API stand-in of its own where anna's registration is active and one controller's table
+    /// refuses what is read from or written to it (400).
+    /// </summary>
+    static ApiServer Refusing(string controller)
+    {
+        var api = new ApiServer();
+        using (var http = Client())
+            http.PostAsync($"{api.BaseUrl}/{ApiServer.BaseAPI}/api/RegisterUser/AddRecords", new StringContent(
+                $"{{\"UserID\":\"{AppFixture.User}\",\"Status\":true}}", Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
+        using var store = new SQLiteConnection(Path.Combine(api.DataDir, "timeentry-api.db"));
+        store.Execute($"DROP TABLE IF EXISTS {controller}");
+        store.Execute($"CREATE TABLE {controller} (Refused TEXT NOT NULL)");
+        return api;
     }
 
     [Fact]
@@ -100,6 +125,21 @@ public class MenuTests
     }
 
     [Fact]
+    public void ASubmitThatTheServerRefusesShowsWhyAndLeavesTheCardReady()
+    {
+        using var api = Refusing("TimeDetails");
+        using var phone = new Phone(api, app.Synced);
+        phone.Until("TimeWeeklyView", AppFixture.Login);
+        phone.Until("400 (Bad Request)", "tap #6", "tap #6", "tap Save", "tap add.png", "pick TbPage 2",
+            "time TimeClkinHoursInD 07:00", "time TimeClkoutHoursInD 15:30", "tap #2", "pick PickerList 0", "tap #4", "pick PickerList 0",
+            "tap Save", "tap #6", "tap Ready", "pick menu 3", "tap Submit");
+        phone.Quit("answer Ok");
+
+        using var data = new SQLiteConnection(Path.Combine(phone.Home, "Documents", "TimeEntry.db"));
+        Assert.Equal("Ready", Assert.Single(data.Table<TimeCard>().ToList()).TimeCardStatus);
+    }
+
+    [Fact]
     public void SyncIsRefusedWithNothingChosenAndForAnInactiveUser()
     {
         using (var phone = new Phone(app.Api, app.Registered))
@@ -119,6 +159,17 @@ public class MenuTests
             phone.Until("TimeWeeklyView", AppFixture.Login.Skip(1).ToArray());
             phone.Until("This user is not authorized to Sync Data, Please contact the Admin", "answer Ok", "pick menu 2", "toggle #2", "tap Sync Masters");
             Assert.Contains("list #1 (0 rows)", phone.Until("SyncLog", "answer Ok", "tap View Log"));
+        }
+        // A master that the server refuses to send is logged as failed, and the phone keeps its rows.
+        using (var api = Refusing("Employee"))
+        using (var phone = new Phone(api, app.Synced))
+        {
+            phone.Until("TimeWeeklyView", AppFixture.Login);
+            phone.Until("Sync Process completed with error", "pick menu 2", "toggle #3[1]", "tap Sync Masters");
+            Assert.Matches(@"\[0\] Employee · .* · Failed\. 400 \(Bad Request\)", phone.Until("SyncLog", "answer Ok", "tap View Log"));
+            phone.Quit();
+            using var data = new SQLiteConnection(Path.Combine(phone.Home, "Documents", "TimeEntry.db"));
+            Assert.Equal(6, data.Table<Employee>().Count());
         }
     }
 }

@@ -43,6 +43,34 @@ public class PagesTests
                 ((IPageController)page).SendAppearing();
                 Assert.Same(page, app.MainPage);
             }
+
+            // A time card across midnight lasts from clock-in to clock-out on the next day.
+            var card = new TimeEntryV3.Views.AddTimeCard();
+            card.FindByName<TimePicker>("ClockIn").Time = new TimeSpan(22, 0, 0);
+            card.FindByName<TimePicker>("ClockOut").Time = new TimeSpan(6, 0, 0);
+            Assert.Equal("8.00", card.FindByName<Label>("lblDuration").Text);
+            // On each tab, booked hours run from clock-in to clock-out, whichever end is set last.
+            foreach (Page page in new Page[] { new TimeEntryV3.Views.AddDetailsPageNew(), new TimeEntryV3.Views.AddTimeDetails() })
+                foreach (string tab in new[] { "Proj", "Job", "InD" })
+                {
+                    page.FindByName<TimePicker>("TimeClkinHours" + tab).Time = new TimeSpan(9, 0, 0);
+                    page.FindByName<TimePicker>("TimeClkoutHours" + tab).Time = new TimeSpan(17, 0, 0);
+                    Assert.Equal("08:00", page.FindByName<Label>("lblBkdHours" + tab).Text);
+                    page.FindByName<TimePicker>("TimeClkinHours" + tab).Time = new TimeSpan(10, 0, 0);
+                    Assert.Equal("07:00", page.FindByName<Label>("lblBkdHours" + tab).Text);
+                }
+
+            // RegisterPage's Register, once the PINs match, opens the login with no user stored on the
+            // phone: a PIN is refused.
+            var register = new TimeEntryV3.Views.RegisterPage();
+            app.MainPage = register;
+            foreach (string box in new[] { "nPIN1", "nPIN2", "nPIN3", "nPIN4", "cPIN1", "cPIN2", "cPIN3", "cPIN4" })
+                register.FindByName<Entry>(box).Text = "1";
+            ((IButtonController)register.FindByName<Button>("BtnRegister")).SendClicked();
+            var login = Assert.IsType<TimeEntryV3.Views.LoginPage>(app.MainPage);
+            foreach (string box in new[] { "a1", "a2", "a3", "a4" }) login.FindByName<Entry>(box).Text = "1";
+            ((IButtonController)login.FindByName<Button>("BtnLogin")).SendClicked();
+            Assert.Same(login, app.MainPage);
         }
         finally
         {

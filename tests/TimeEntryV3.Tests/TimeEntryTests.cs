@@ -83,7 +83,7 @@ public class TimeEntryTests
             // One detail for the whole shift books its eight paid hours, the lunch left out.
             .Concat(Indirect("07:00", "15:30"))
             .Concat(new[] { "tap #6", "tap Ready", "tap #6", "tap Recall", "tap #6" }).ToArray());
-        Assert.Contains("Time Details are incomplete. 8:0 hrs pending", After(shown, "tap Ready"));
+        Assert.Contains("Time Details are incomplete. 8:00 hrs pending", After(shown, "tap Ready"));
         Assert.Contains("[0] checkbox off · Training · 08:00", After(shown, "tap Save", 2));
         string ready = After(shown, "tap #6", 5);
         Assert.Contains("toolbar toolbarReady \"Recall\"", ready);
@@ -218,6 +218,6 @@ public class TimeEntryTests
         Assert.Contains("! alert \"Warning\": \"Booked hours exceeds Time Card Duration\"", After(shown, "tap Save", 3));
         Assert.Contains("[1] checkbox off · Training · 00:05", After(shown, "tap Save", 4));
         Assert.Matches(@"^> tap Ready\n── TimeWeeklyView(?![\s\S]*! alert)", After(shown, "tap Ready"));
-        Assert.Contains("! alert \"Warning\": \"Time Details are incomplete. 0:1 hrs pending\"", After(shown, "tap Ready", 2));
+        Assert.Contains("! alert \"Warning\": \"Time Details are incomplete. 0:01 hrs pending\"", After(shown, "tap Ready", 2));
     }
 }

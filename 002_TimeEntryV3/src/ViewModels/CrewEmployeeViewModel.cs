@@ -378,9 +378,9 @@ public class CrewEmployeeViewModel : BaseViewModel
         {
             IsValidReady = false;
             // RemainingHours is decimal hours; 2.5 becomes 2 h 30 min and shows as "2:30". Minutes
-            // are not zero-padded, so 2.05 hours shows as "2:3".
+            // are zero-padded, so 2.05 hours shows as "2:03".
             TimeSpan ts = TimeSpan.FromMinutes(Math.Round((double)crewTimeCardRow.RemainingHours * 60));
-            string displayTimeFormat = string.Format("{0}:{1}", ts.Hours, ts.Minutes);
+            string displayTimeFormat = string.Format("{0}:{1:00}", ts.Hours, ts.Minutes);
 
             IsValidResultPhase = "Time Details are incomplete. " + displayTimeFormat + " hrs pending";
         }
@@ -442,6 +442,12 @@ public class CrewEmployeeViewModel : BaseViewModel
                 if (timeCardID > 0)
                 {
                     CreateCTD(crewTimeDetailsQry, emp, timeCardID, crewTimeCardRow);
+                }
+                else if (timeCardID < 0)
+                {
+                    // A member whose card could not be written stops the lock: the error stays in
+                    // SaveCTCResultPhase and the crew card is not marked Ready.
+                    return;
                 }
                 else
                 {
@@ -693,11 +699,11 @@ public class CrewEmployeeViewModel : BaseViewModel
         {
             IsCTCSaved = false;
             SaveCTCResultPhase = ex.Message;
+            return -1;
         }
 
-        // On success TimeCardID holds the key assigned by the insert. On an exception it keeps its
-        // default, so the caller's "> 0" test treats the failure like a duplicate and lists the
-        // employee.
+        // On success TimeCardID holds the key assigned by the insert; a duplicate returns 0 and an
+        // exception -1, which the caller tells apart.
         return timeCard.TimeCardID;
     }
 

@@ -86,9 +86,8 @@ public class CrewTimeCardViewModel : BaseViewModel
     }
 
     /// <summary>
-    /// Reading this property has side effects: when the card is editable and marked stand down,
-    /// each read reloads the shift times through SelectShift and overwrites the clock, lunch and
-    /// duration fields.
+    /// The clock fields are locked on a card that is not editable and on a stand-down card, whose
+    /// times StandDown fills from the shift when it is turned on.
     /// </summary>
     public bool IsClockEditable
     {
@@ -99,7 +98,6 @@ public class CrewTimeCardViewModel : BaseViewModel
             else if (StandDown)
             {
                 _isClockEditable = false;
-                SelectShift();
             }
             else
                 _isClockEditable = true;
@@ -259,10 +257,13 @@ public class CrewTimeCardViewModel : BaseViewModel
     {
         get => _standDown; set
         {
+            bool turnedOn = value && !_standDown;
             _standDown = value;
             OnPropertyChanged(nameof(StandDown));
-            // Raised so the view reads IsClockEditable again, which locks the clock fields and
-            // loads shift times when stand down is turned on.
+            // Turning stand down on for an editable card loads the shift times; IsClockEditable is
+            // raised so the view reads it again, which locks the clock fields.
+            if (turnedOn && IsEditable)
+                SelectShift();
             OnPropertyChanged(nameof(IsClockEditable));
         }
     }
@@ -528,9 +529,9 @@ public class CrewTimeCardViewModel : BaseViewModel
             {
                 IsValidSubmit = false;
                 // Pending hours are shown as hours and minutes, e.g. 1.5 shows as 1:30. Minutes
-                // are not zero-padded, so 1.05 shows as 1:3.
+                // are zero-padded, so 1.05 shows as 1:03.
                 TimeSpan tt = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.RemainingHours * 60));
-                string answer = string.Format("{0}:{1}",
+                string answer = string.Format("{0}:{1:00}",
                         tt.Hours,
                         tt.Minutes);
                 ValidSubmitResultPhase = "Time Details are incomplete. " + answer + " hrs pending";
@@ -649,13 +650,13 @@ public class CrewTimeCardViewModel : BaseViewModel
 
     /// <summary>
     /// Fills times from the selected crew's shift. Unlike SelectShift, Duration keeps the stored
-    /// shift length and is not reduced by lunch. The crew is matched by ID only, not by company.
+    /// shift length and is not reduced by lunch. The crew is matched by company and ID.
     /// </summary>
     void SelectCrewShift()
     {
         DatabaseRepositary<CrewCode> db = new();
         List<CrewCode> CrewData = db.GetAllContactsData();
-        int ShiftCodeID = CrewData.Where(x => x.CrewID == SelectedCrewID).Select(x => x.ShiftCode).FirstOrDefault();
+        int ShiftCodeID = CrewData.Where(x => x.Company == Session.Company && x.CrewID == SelectedCrewID).Select(x => x.ShiftCode).FirstOrDefault();
         DatabaseRepositary<ShiftCode> dbShift = new();
         var SiftCode = dbShift.GetAllContactsData().Where(x => x.Company == Session.Company && x.ShiftID == ShiftCodeID).FirstOrDefault();
 
@@ -769,8 +770,7 @@ public class CrewTimeCardViewModel : BaseViewModel
             {
                 IsEditable = false;
                 IsClockEditable = false;
-                if (timeEntryTable.TimeCardStatus == "Ready")
-                    CanRecall = true;
+                CanRecall = timeEntryTable.TimeCardStatus == "Ready";
             }
             else
             {
@@ -787,10 +787,15 @@ public class CrewTimeCardViewModel : BaseViewModel
             OnPropertyChanged(nameof(ClockOutTime));
             _duration = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.Duration * 60));
             OnPropertyChanged(nameof(Duration));
-            // Negative remaining hours are not shown, so Remaining keeps its previous value.
+            // Negative remaining hours are shown as zero.
             if (timeEntryTable.RemainingHours >= 0)
             {
                 _remaining = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.RemainingHours * 60));
+                OnPropertyChanged(nameof(Remaining));
+            }
+            else
+            {
+                _remaining = TimeSpan.Zero;
                 OnPropertyChanged(nameof(Remaining));
             }
             _lunchStatus = timeEntryTable.LunchStatus;
@@ -801,6 +806,7 @@ public class CrewTimeCardViewModel : BaseViewModel
             OnPropertyChanged(nameof(LunchEndTime));
             _standDown = timeEntryTable.StandDown;
             OnPropertyChanged(nameof(StandDown));
+            OnPropertyChanged(nameof(IsClockEditable));
             _selectedTILCodeID = timeEntryTable.TILCode;
             OnPropertyChanged(nameof(SelectedTILCodeID));
             _selectedTILDescID = (timeEntryTable.TILCodeDesc != null ? timeEntryTable.TILCodeDesc : "");
@@ -808,6 +814,7 @@ public class CrewTimeCardViewModel : BaseViewModel
         }
         else
         {
+            timeEntryTable = new();
             _timeCardDate = date;
             OnPropertyChanged(nameof(TimeCardDate));
             SelectCrewShift();

@@ -590,9 +590,11 @@ public class CrewTimeDetailsViewModel : BaseViewModel
             var ExistingOutHrs = detailEntry.ClockOutTime;
 
             // This skips the row being edited, which GetTimeDetails loaded into timeDetailsRow, so
-            // an entry is not reported as overlapping itself. For a new row the ID is 0 and every
-            // stored entry on the card is compared.
-            if (detailEntry.CrewTimeDetailID != timeDetailsRow.CrewTimeDetailID || detailEntry.CrewTimeCardID != timeDetailsRow.CrewTimeCardID)
+            // an entry is not reported as overlapping itself, and an edited row is compared only
+            // with its own employee's rows, not with the rows that a crew save gave the others.
+            // For a new row the ID is 0 and every stored entry on the card is compared.
+            if ((detailEntry.CrewTimeDetailID != timeDetailsRow.CrewTimeDetailID || detailEntry.CrewTimeCardID != timeDetailsRow.CrewTimeCardID)
+                && (timeDetailsRow.EmployeeID == null || detailEntry.EmployeeID == timeDetailsRow.EmployeeID))
             {
                 // Two intervals overlap exactly when each starts before the other ends. Touching
                 // ends do not count, so an entry ending at 10.0 and one starting at 10.0 pass.
@@ -837,15 +839,15 @@ public class CrewTimeDetailsViewModel : BaseViewModel
                     DatabaseRepositary<CrewTimeCard> ctcdb = new DatabaseRepositary<CrewTimeCard>();
                     var ctcrecords = ctcdb.GetAllContactsData();
 
-                    // The card is found by company and clock-in date alone, not by _timeCardID or
-                    // crew. When several cards share the date, the first one found is used. An
-                    // employee with no card for that date is counted as skipped.
-                    if (ctcrecords.Where(x => x.Company == Session.Company && x.ClockInDate.Date == _clockInDate.Date).Select(x => x.CrewTimeCardID).Count() > 0)
+                    // The card is found by company, crew and clock-in date, not by _timeCardID; a
+                    // crew has one card a date. An employee with no card for that date is counted
+                    // as skipped.
+                    if (ctcrecords.Where(x => x.Company == Session.Company && x.CrewCode == SelectedCrewID && x.ClockInDate.Date == _clockInDate.Date).Select(x => x.CrewTimeCardID).Count() > 0)
                     {
                         // The FillXxxData call above set CrewTimeCardID to _timeCardID. It is
                         // overwritten here with the date-matched card, and that value is used for
                         // the save and the remaining-hours update.
-                        var ctcRecord = ctcrecords.Where(x => x.Company == Session.Company && x.ClockInDate.Date == _clockInDate.Date).FirstOrDefault();
+                        var ctcRecord = ctcrecords.Where(x => x.Company == Session.Company && x.CrewCode == SelectedCrewID && x.ClockInDate.Date == _clockInDate.Date).FirstOrDefault();
                         timeDetailsRow.CrewTimeCardID = ctcRecord.CrewTimeCardID;
                         timeDetailsRow.StandDown = ctcRecord.StandDown;
                         timeDetailsRow.TILCode = ctcRecord.TILCode;
@@ -913,17 +915,19 @@ public class CrewTimeDetailsViewModel : BaseViewModel
             // The summary reports saved against selected counts, such as "3 of 5". Employees not
             // selected are in neither number.
             SaveTDCrewResultPhase = (TotalCount - SkippedCount).ToString() + " of " + TotalCount.ToString() + " Time Details updated succesfully";
+            IsTDCrewSaved = true;
         }
         catch (Exception ex)
         {
-            IsTDSaved = false;
-            SaveTDResultPhase = ex.Message;
+            IsTDCrewSaved = false;
+            SaveTDCrewResultPhase = ex.Message;
         }
     }
     /// <summary>
     /// Each Fill method clears the fields of the other two labour kinds, so switching an existing
-    /// entry between Project, Job and Indirect leaves no stale codes. An exception in the body is
-    /// swallowed, leaving the row partly filled.
+    /// entry between Project, Job and Indirect leaves no stale codes. An exception in the Project or
+    /// Job body, such as an operation that is not a number, reaches the save, which reports it and
+    /// writes nothing.
     /// </summary>
     private void FillProjectData(TimeEntryV3.Models.CrewTimeDetails timeDetailsRow)
     {
@@ -964,9 +968,9 @@ public class CrewTimeDetailsViewModel : BaseViewModel
             timeDetailsRow.LaborTypePseudo = "J";
             timeDetailsRow.LaborNote = Convert.ToString(Remarks) != null ? Convert.ToString(Remarks) : "";
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-
+            throw;
         }
 
     }
@@ -1003,9 +1007,9 @@ public class CrewTimeDetailsViewModel : BaseViewModel
             timeDetailsRow.LaborNote = Convert.ToString(Remarks) != null ? Convert.ToString(Remarks) : "";
 
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-
+            throw;
         }
 
     }

@@ -128,6 +128,12 @@ namespace TimeEntryV3.ViewModels
             }
             Regex emailRegex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
             bool results = emailRegex.Match(EmailAddress).Success;
+            if (results == false)
+            {
+                EmailResultPhase = "Invalid Email Address";
+                IsValidEmail = false;
+                return;
+            }
 
             DatabaseRepositary<Users> database = new DatabaseRepositary<Users>();
             List<Users> users = database.GetAllContactsData();
@@ -256,6 +262,11 @@ namespace TimeEntryV3.ViewModels
                 string s = EmailAddress.Replace(".", "");
                 string emailinfo = Session.UserID + '~' + s + '~' + GeneratedOTP;
                 consume.SendEmail("RegisterUser", emailinfo, out string errorMessage);
+                if (errorMessage != "Success")
+                {
+                    OTPSentResultPhase = errorMessage;
+                    return;
+                }
 
                 IsOTPSent = true;
                 OTPSentResultPhase = "Success";
@@ -343,7 +354,7 @@ namespace TimeEntryV3.ViewModels
                 return;
             }
             IsRegistered = false;
-            RegisterResultPhase = "Unable to register";
+            RegisterResultPhase = "Unable to register. " + RegisterResultPhase;
         }
         private bool RegisterInCloud()
         {
@@ -374,10 +385,11 @@ namespace TimeEntryV3.ViewModels
                     BaseAPI = ApiConstants.BaseAPI
                 };
                 results = consume.Post(registerUser, "RegisterUser", out string errorMessage);
+                RegisterResultPhase = errorMessage;
 
             }
-            catch (Exception )
-            { }
+            catch (Exception ex)
+            { RegisterResultPhase = ex.Message; }
             return results;
         }
 
@@ -428,7 +440,7 @@ namespace TimeEntryV3.ViewModels
             List<Users> users = database.GetAllContactsData();
             if (users != null)
             {
-                PassWord = users.FirstOrDefault().PassCode;
+                PassWord = users.FirstOrDefault()?.PassCode;
             }
             if (Passcode == PassWord)
             {
@@ -490,7 +502,7 @@ namespace TimeEntryV3.ViewModels
             }
             if (Connectivity.NetworkAccess != NetworkAccess.Internet)
             {
-                EmailResultPhase = "No Internet Connection";
+                errorMessage = "No Internet Connection";
                 return false;
             }
             return true;

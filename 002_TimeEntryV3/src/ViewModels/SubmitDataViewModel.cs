@@ -117,6 +117,7 @@ namespace TimeEntryV3.ViewModels
                 if (crewtimeCards != null)
                 {
                     List<CrewTimeCard> crewtimeCardList = crewtimeCards.Where(x => x.Company == Session.Company && x.TimeCardStatus == "Ready").Cast<CrewTimeCard>().ToList();
+                    SubmitToCloud<CrewTimeCard>(nameof(CrewTimeCard), crewtimeCardList);
 
                     foreach (CrewTimeCard crewtimeCard in crewtimeCardList)
                     {
@@ -158,7 +159,9 @@ namespace TimeEntryV3.ViewModels
                     ActivityStatus = "Incomplete"
                 };
                 consume.Post(activityLog, "ActivityLog", out string result);
-                consume.Post(list, ModelName, out result);
+                // A refused post stops the submit, so nothing is marked Submitted.
+                if (!consume.Post(list, ModelName, out result))
+                    throw new Exception(result);
                 activityLog.ActivityStartDate = dateTime;
                 activityLog.ActivityEndDate = DateTime.Now;
                 activityLog.ActivityStatus = "Process Completed";
@@ -166,6 +169,7 @@ namespace TimeEntryV3.ViewModels
             }
             catch (Exception)
             {
+                throw;
             }
         }
     }

@@ -108,9 +108,9 @@ namespace TimeEntryV3.ViewModels
         {
             get
             {
-                // A new Command is created on each get; it runs the parameterless overload
-                // synchronously on the invoking thread.
-                return new Command(SyncMasterDetails);
+                // A new Command is created on each get; it runs the parameterless overload on a
+                // worker thread, so the invoking thread is not held up by the network.
+                return new Command(() => SyncMasterTask());
             }
         }
 
@@ -385,9 +385,9 @@ namespace TimeEntryV3.ViewModels
             catch (Exception sqlEx)
             {
                 IsSuccess = false;
-                // This message text is what an AggregateException carries by default, which is
-                // treated as a connectivity failure here; any other message is logged verbatim.
-                if ((sqlEx.Message == "One or more errors occurred."))
+                // A failed request surfaces as an AggregateException, which is treated as a
+                // connectivity failure here; any other message is logged verbatim.
+                if (sqlEx is AggregateException)
                 {
                     ErrorLog = "Failed. Problem with internet connection.";
                 }
@@ -539,17 +539,23 @@ namespace TimeEntryV3.ViewModels
                 // Incomplete post reaches the server.
                 objGet.Post(ActivityLog, typeof(ActivityLog).Name, out entityName);
 
-                // Masters run concurrently on thread-pool threads and share nothing but the local
-                // database; an exception in any of them surfaces as an AggregateException and
-                // lands in the catch below as "Connection lost".
-                Parallel.ForEach(MastersList.Where(x => x.IsSelected),
+                // CompanySite runs first, on its own, because the other masters read the
+                // UserCompanyList rows that it replaces.
+                if (MastersList.Any(x => x.IsSelected && x.MasterName == "CompanySite"))
+                {
+                    this.SyncMasterDetail<CompanySite>();
+                    this.SyncMasterDetail<UserCompanyList>();
+                }
+                // The other masters run concurrently on thread-pool threads and share nothing but
+                // the local database; an exception in any of them surfaces as an AggregateException
+                // and lands in the catch below as "Connection lost".
+                Parallel.ForEach(MastersList.Where(x => x.IsSelected && x.MasterName != "CompanySite"),
                 master => // delegate
                 {
                     switch (master.MasterName)
                     {
                         case "CompanySite":
-                            // The CompanySite branch may run at the same time as the other
-                            // branches, which read UserCompanyList while this branch replaces it.
+                            // Not reached: CompanySite is synced before the loop.
                             this.SyncMasterDetail<CompanySite>();
                             this.SyncMasterDetail<UserCompanyList>();
                             break;
@@ -685,15 +691,13 @@ namespace TimeEntryV3.ViewModels
             objGet.Password = ApiConstants.Password;
             objGet.BaseAPI = ApiConstants.BaseAPI;
             DatabaseRepositary<T> DBRep = new DatabaseRepositary<T>();
-            // The local table is emptied before any company is fetched, so a cancellation or
-            // exception midway leaves the table holding only the rows inserted so far.
-            DBRep.DeleteAllContacts();
+            List<T> rows = new List<T>();
             // getCompanyList returns each of the user's companies in UserCompanyList, and each
             // company's rows are requested in turn.
             foreach (UserCompanyList company in getCompanyList())
             {
-                // Cancellation is checked per company and again per record; when it trips, the
-                // loop exits quietly and the partial counts are still returned.
+                // Cancellation is checked per company; when it trips, the loop exits quietly and
+                // the partial counts are still returned.
                 if (ISCancelled)
                 {
                     break;
@@ -714,15 +718,23 @@ namespace TimeEntryV3.ViewModels
                 {
                     // Totalrecord and successRecord both accumulate across all companies.
                     Totalrecord += response.Count();
-                    foreach (var value in response)
-                    {
-                        if (ISCancelled)
-                        {
-                            break;
-                        }
-                        DBRep.InsertContact(value);
-                        successRecord++;
-                    }
+                    rows.AddRange(response);
+                }
+                else
+                {
+                    // A refused request: the error message is logged and the old rows stay.
+                    throw new Exception(entityName);
+                }
+            }
+            // The local table is emptied only once every company's rows have come, so a
+            // cancellation or exception while fetching leaves the old rows in place.
+            if (!ISCancelled)
+            {
+                DBRep.DeleteAllContacts();
+                foreach (var value in rows)
+                {
+                    DBRep.InsertContact(value);
+                    successRecord++;
                 }
             }
             Session.LastSyncDate = DateTime.Now;
@@ -757,14 +769,16 @@ namespace TimeEntryV3.ViewModels
                 };
 
                 var response = JsonConvert.DeserializeObject<List<T>>(result, settings);
+                // A refused request or an empty body throws inside the parallel loop of
+                // SyncMasterDetails before any row is removed.
+                if (response == null)
+                    throw new Exception(entityName);
 
                 DatabaseRepositary<T> DBRep = new DatabaseRepositary<T>();
                 // Deletion happens after the fetch and deserialization, so a failed request or bad
                 // JSON throws before the existing rows are removed.
                 DBRep.DeleteAllContacts();
 
-                // A null response from DeserializeObject is not guarded here and would throw
-                // inside the parallel loop of SyncMasterDetails.
                 foreach (var value in response)
                 {
                     DBRep.InsertContact(value);

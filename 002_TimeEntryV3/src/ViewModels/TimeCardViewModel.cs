@@ -101,9 +101,9 @@ namespace TimeEntryV3.ViewModels
         }
 
         /// <summary>
-        /// Reading this property has side effects. For a stand-down card on an editable screen, it
-        /// fills the times from the employee's shift through SelectShift, so each binding refresh
-        /// reloads those times. The getter ignores any value set through the setter.
+        /// The clock fields are locked on a card that is not editable and on a stand-down card,
+        /// whose times StandDown fills from the employee's shift when it is turned on. The getter
+        /// ignores any value set through the setter.
         /// </summary>
         public bool IsClockEditable
         {
@@ -114,7 +114,6 @@ namespace TimeEntryV3.ViewModels
                 else if (StandDown)
                 {
                     _isClockEditable = false;
-                    SelectShift();
                 }
                 else
                     _isClockEditable = true;
@@ -283,10 +282,13 @@ namespace TimeEntryV3.ViewModels
             get => _standDown;
             set
             {
+                bool turnedOn = value && !_standDown;
                 _standDown = value;
                 OnPropertyChanged(nameof(StandDown));
-                // Raising IsClockEditable makes the UI read the getter again. That locks the clock
-                // fields and, for a stand-down card, reloads the shift times.
+                // Turning stand down on for an editable card loads the shift times; raising
+                // IsClockEditable makes the UI read the getter again, which locks the clock fields.
+                if (turnedOn && IsEditable)
+                    SelectShift();
                 OnPropertyChanged(nameof(IsClockEditable));
             }
         }
@@ -474,6 +476,7 @@ namespace TimeEntryV3.ViewModels
 
             int count = 0;
             int countNotUpdated = 0;
+            string failed = "";
             foreach (CrewEmployeeListView emp in EmployeeList)
             {
                 var empCode = emp.EmpID;
@@ -531,9 +534,10 @@ namespace TimeEntryV3.ViewModels
                         if (timeEntryTable.TimeCardID != 0)
                         {
 
-                            // A crew update resets remaining hours to the full duration without
-                            // subtracting booked details.
-                            timeEntryTable.RemainingHours = Convert.ToDecimal(_duration.TotalHours);
+                            // A crew update sets remaining hours to the full duration less the
+                            // details already booked on the card.
+                            decimal bookedHours = new DatabaseRepositary<TimeDetails>().GetAllContactsData().Where(x => x.TimeCardID == timeEntryTable.TimeCardID).Select(x => x.LaborHours).Sum();
+                            timeEntryTable.RemainingHours = Convert.ToDecimal(_duration.TotalHours) - bookedHours;
                             timeEntryTable.ModifiedBy = Session.UserID ?? "";
                             timeEntryTable.ModifiedDate = System.DateTime.Now;
                             dataServices.UpdateContact(timeEntryTable);
@@ -570,13 +574,14 @@ namespace TimeEntryV3.ViewModels
                     {
                         IsTCCrewSaved = false;
                         SaveTCCrewResultPhase = e.Message;
+                        countNotUpdated++;
+                        failed += Environment.NewLine + empCode + ": " + e.Message;
                     }
                 }
 
             }
-            // The count reports selected minus skipped. An exception on one member still counts
-            // that member as updated in this total.
-            SaveTCCrewResultPhase = ((count - countNotUpdated) + " of " + count.ToString() + " Time Card updated succesfully");
+            // The count reports selected minus skipped or failed; each failure's message follows it.
+            SaveTCCrewResultPhase = ((count - countNotUpdated) + " of " + count.ToString() + " Time Card updated succesfully") + failed;
         }
         #endregion
 
@@ -670,10 +675,10 @@ namespace TimeEntryV3.ViewModels
                     {
                         IsValidSubmit = false;
                         // Remaining hours are turned into hours and minutes for the message.
-                        // Minutes are not zero-padded, so 1.5 hours shows as "1:30" and 1.05 hours
-                        // as "1:3".
+                        // Minutes are zero-padded, so 1.5 hours shows as "1:30" and 1.05 hours
+                        // as "1:03".
                         TimeSpan timeSpent = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.RemainingHours * 60));
-                        string timeSpentString = string.Format("{0}:{1}", timeSpent.Hours, timeSpent.Minutes);
+                        string timeSpentString = string.Format("{0}:{1:00}", timeSpent.Hours, timeSpent.Minutes);
                         ValidSubmitResultPhase = "Time Details are incomplete. " + timeSpentString + " hrs pending";
                         return;
                     }
@@ -760,13 +765,13 @@ namespace TimeEntryV3.ViewModels
                         {
                             // Same rule as ValidateSubmit for non-stand-down cards. Failures are
                             // counted, and the last message is replaced by the summary below.
-                            // Selected members without a card are counted as submitted.
+                            // Selected members without a card are counted as not submitted.
                             if (timeCard.StandDown == false && Math.Round((double)timeCard.RemainingHours * 60) != 0)
                             {
                                 IsTCCrewSubmit = false;
                                 countNotSubmitted++;
                                 TimeSpan timeSpent = TimeSpan.FromMinutes(Math.Round((double)timeCard.RemainingHours * 60));
-                                string timeSpentString = string.Format("{0}:{1}", timeSpent.Hours, timeSpent.Minutes);
+                                string timeSpentString = string.Format("{0}:{1:00}", timeSpent.Hours, timeSpent.Minutes);
                                 SubmitTCCrewResultPhase = "Time Details are incomplete. " + timeSpentString + " hrs pending";
                             }
                             else
@@ -774,6 +779,10 @@ namespace TimeEntryV3.ViewModels
                                 timeCard.TimeCardStatus = "Ready";
                                 dataServices.UpdateContact(timeCard);
                             }
+                        }
+                        else
+                        {
+                            countNotSubmitted++;
                         }
                     }
 
@@ -884,7 +893,7 @@ namespace TimeEntryV3.ViewModels
         {
             DatabaseRepositary<CrewCode> crewRepo = new DatabaseRepositary<CrewCode>();
             List<CrewCode> crew = crewRepo.GetAllContactsData();
-            int ShiftCodeID = crew.Where(x => x.CrewID == SelectedCrewID).Select(x => x.ShiftCode).FirstOrDefault();
+            int ShiftCodeID = crew.Where(x => x.Company == Session.Company && x.CrewID == SelectedCrewID).Select(x => x.ShiftCode).FirstOrDefault();
 
             DatabaseRepositary<ShiftCode> shiftRepo = new DatabaseRepositary<ShiftCode>();
             ShiftCode shiftCode = shiftRepo.GetAllContactsData()
@@ -1015,8 +1024,7 @@ namespace TimeEntryV3.ViewModels
                         IsEditable = false;
                         IsClockEditable = false;
 
-                        if (timeEntryTable.TimeCardStatus == "Ready")
-                            CanRecall = true;
+                        CanRecall = timeEntryTable.TimeCardStatus == "Ready";
                     }
                     else
                     {
@@ -1037,11 +1045,15 @@ namespace TimeEntryV3.ViewModels
                     _duration = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.Duration * 60));
                     OnPropertyChanged(nameof(Duration));
 
-                    // A negative remaining value, possible on stand-down cards, is not shown, and
-                    // the previous Remaining stays in place.
+                    // A negative remaining value, possible on stand-down cards, is shown as zero.
                     if (timeEntryTable.RemainingHours >= 0)
                     {
                         _remaining = TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.RemainingHours * 60));
+                        OnPropertyChanged(nameof(Remaining));
+                    }
+                    else
+                    {
+                        _remaining = TimeSpan.Zero;
                         OnPropertyChanged(nameof(Remaining));
                     }
 
@@ -1067,6 +1079,7 @@ namespace TimeEntryV3.ViewModels
                 }
                 else
                 {
+                    timeEntryTable = new TimeCard();
                     _timeCardDate = date;
                     OnPropertyChanged(nameof(TimeCardDate));
                     SelectShift();

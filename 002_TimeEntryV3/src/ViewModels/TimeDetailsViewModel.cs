@@ -1171,11 +1171,12 @@ namespace TimeEntryV3.ViewModels
                 // Success is counted as selected minus failed. An employee skipped by a continue
                 // counts as failed, and one that throws stops the loop.
                 SaveTDCrewResultPhase = (cntTotalSelected - cntTotalFailed).ToString() + " of " + cntTotalSelected.ToString() + " Time Details updated succesfully";
+                IsTDCrewSaved = true;
             }
             catch (Exception ex)
             {
-                IsTDSaved = false;
-                SaveTDResultPhase = (ex.Message);
+                IsTDCrewSaved = false;
+                SaveTDCrewResultPhase = (ex.Message);
             }
         }
         #endregion
@@ -1183,8 +1184,8 @@ namespace TimeEntryV3.ViewModels
         #region Fill Time Details
         /// <summary>
         /// Fills a row as a project booking and clears the job and indirect fields, so a row
-        /// switched from another type keeps no stale codes. Any exception is swallowed, which can
-        /// leave the row half filled.
+        /// switched from another type keeps no stale codes. An exception reaches the save, which
+        /// reports it and writes nothing.
         /// </summary>
         void FillProjectData(TimeDetails timeDetailsRow)
         {
@@ -1204,7 +1205,7 @@ namespace TimeEntryV3.ViewModels
                 timeDetailsRow.PhaseID = _selectedPhaseID;
                 timeDetailsRow.PhaseName = _selectedPhaseName;
                 // Only "" maps to 0. Null passes to Convert.ToInt32, which gives 0, while
-                // non-numeric text throws and is swallowed above.
+                // non-numeric text throws.
                 timeDetailsRow.ProjectOperSeq = SelectedPhaseOperation == "" ? 0 : Convert.ToInt32(SelectedPhaseOperation);
                 timeDetailsRow.ProjectOperSeqDesc = SelectedPhaseOperDesc;
 
@@ -1234,12 +1235,12 @@ namespace TimeEntryV3.ViewModels
                 timeDetailsRow.HigherDutyRate = hrDutyRate;
                 timeDetailsRow.LaborNote = Convert.ToString(Remarks) != null ? Convert.ToString(Remarks) : "";
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
         }
 
         /// <summary>
-        /// Fills a row as a job booking and clears the project and indirect fields. Any exception
-        /// is swallowed.
+        /// Fills a row as a job booking and clears the project and indirect fields. An exception
+        /// reaches the save.
         /// </summary>
         void FillJobData(TimeDetails timeDetailsRow)
         {
@@ -1287,7 +1288,7 @@ namespace TimeEntryV3.ViewModels
                 timeDetailsRow.HigherDutyRate = hrDutyRate;
                 timeDetailsRow.LaborNote = Convert.ToString(Remarks) != null ? Convert.ToString(Remarks) : "";
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
         }
 
         /// <summary>

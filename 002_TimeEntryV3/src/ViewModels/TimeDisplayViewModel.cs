@@ -64,8 +64,10 @@ namespace TimeEntryV3.ViewModels
                  decimal hours = DatabaseRepositary.GetAllContactsData().Where(x => x.Company == Session.Company && x.TimeCardID == timeCardId).Select(x => x.LaborHours).Sum();
                 DatabaseRepositary<TimeCard> DatabaseRepositary2 = new DatabaseRepositary<TimeCard> ();
                 TimeCard update = DatabaseRepositary2.GetAllContactsData().Where(x => x.Company == Session.Company && x.TimeCardID == timeCardId).FirstOrDefault();
-                // Remaining hours are duration minus logged hours, e.g. 8.00 - 5.50 = 2.50. This
-                // throws if no card matches the captured ID.
+                // Remaining hours are duration minus logged hours, e.g. 8.00 - 5.50 = 2.50. With
+                // no card for the captured ID there is nothing to update, and the next id follows.
+                if (update == null)
+                    continue;
                 update.RemainingHours = update.Duration - hours;
                  DatabaseRepositary2.UpdateContact(update);
 

@@ -88,15 +88,15 @@ namespace TimeEntryV3.Views
             {
                 lblClkinHoursProj.Text = TimeClkinHoursProj.Time?.ToString(@"hh\:mm");
 
-                // Booked is recalculated only when clock-in is not earlier than clock-out.
-                // Otherwise the previous booked value stays. For example, clock-in 10:30 and
-                // clock-out 02:00 give 08:30.
-                if (TimeClkinHoursProj.Time >= TimeClkoutHoursProj.Time)
+                // Booked is recalculated only when clock-out is not earlier than clock-in.
+                // Otherwise the previous booked value stays. For example, clock-in 02:00 and
+                // clock-out 10:30 give 08:30.
+                if (TimeClkoutHoursProj.Time >= TimeClkinHoursProj.Time)
                 {
                     // The label is written directly and then the picker is set. Setting the picker
                     // also raises its own handler, which writes the same label again.
-                    lblBkdHoursProj.Text = (TimeClkinHoursProj.Time - TimeClkoutHoursProj.Time)?.ToString(@"hh\:mm");
-                    TimeBkdHoursProj.Time = TimeClkinHoursProj.Time - TimeClkoutHoursProj.Time;
+                    lblBkdHoursProj.Text = (TimeClkoutHoursProj.Time - TimeClkinHoursProj.Time)?.ToString(@"hh\:mm");
+                    TimeBkdHoursProj.Time = TimeClkoutHoursProj.Time - TimeClkinHoursProj.Time;
                 }
 
                 // Remaining is updated only when the total is at least the booked hours, so it
@@ -129,10 +129,10 @@ namespace TimeEntryV3.Views
             {
                 lblClkoutHoursProj.Text = TimeClkoutHoursProj.Time?.ToString(@"hh\:mm");
 
-                if (TimeClkinHoursProj.Time >= TimeClkoutHoursProj.Time)
+                if (TimeClkoutHoursProj.Time >= TimeClkinHoursProj.Time)
                 {
-                    lblBkdHoursProj.Text = (TimeClkinHoursProj.Time - TimeClkoutHoursProj.Time)?.ToString(@"hh\:mm");
-                    TimeBkdHoursProj.Time = TimeClkinHoursProj.Time - TimeClkoutHoursProj.Time;
+                    lblBkdHoursProj.Text = (TimeClkoutHoursProj.Time - TimeClkinHoursProj.Time)?.ToString(@"hh\:mm");
+                    TimeBkdHoursProj.Time = TimeClkoutHoursProj.Time - TimeClkinHoursProj.Time;
                 }
 
                 if (TimeTotalHoursProj.Time >= TimeBkdHoursProj.Time)
@@ -190,8 +190,8 @@ namespace TimeEntryV3.Views
         }
 
         /// <summary>
-        /// This is the job tab's copy of the project clock-in logic. Booked is clock-in minus
-        /// clock-out only when clock-in is not earlier. Remaining is total minus booked only when
+        /// This is the job tab's copy of the project clock-in logic. Booked is clock-out minus
+        /// clock-in only when clock-out is not earlier. Remaining is total minus booked only when
         /// that is not negative.
         /// </summary>
         private void TimeClkinHoursJob_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -200,10 +200,10 @@ namespace TimeEntryV3.Views
             {
                 lblClkinHoursJob.Text = TimeClkinHoursJob.Time?.ToString(@"hh\:mm");
 
-                if (TimeClkinHoursJob.Time >= TimeClkoutHoursJob.Time)
+                if (TimeClkoutHoursJob.Time >= TimeClkinHoursJob.Time)
                 {
-                    lblBkdHoursJob.Text = (TimeClkinHoursJob.Time - TimeClkoutHoursJob.Time)?.ToString(@"hh\:mm");
-                    TimeBkdHoursJob.Time = TimeClkinHoursJob.Time - TimeClkoutHoursJob.Time;
+                    lblBkdHoursJob.Text = (TimeClkoutHoursJob.Time - TimeClkinHoursJob.Time)?.ToString(@"hh\:mm");
+                    TimeBkdHoursJob.Time = TimeClkoutHoursJob.Time - TimeClkinHoursJob.Time;
                 }
 
                 if (TimeTotalHoursJob.Time >= TimeBkdHoursJob.Time)
@@ -229,10 +229,10 @@ namespace TimeEntryV3.Views
             {
                 lblClkoutHoursJob.Text = TimeClkoutHoursJob.Time?.ToString(@"hh\:mm");
 
-                if (TimeClkinHoursJob.Time >= TimeClkoutHoursJob.Time)
+                if (TimeClkoutHoursJob.Time >= TimeClkinHoursJob.Time)
                 {
-                    lblBkdHoursJob.Text = (TimeClkinHoursJob.Time - TimeClkoutHoursJob.Time)?.ToString(@"hh\:mm");
-                    TimeBkdHoursJob.Time = TimeClkinHoursJob.Time - TimeClkoutHoursJob.Time;
+                    lblBkdHoursJob.Text = (TimeClkoutHoursJob.Time - TimeClkinHoursJob.Time)?.ToString(@"hh\:mm");
+                    TimeBkdHoursJob.Time = TimeClkoutHoursJob.Time - TimeClkinHoursJob.Time;
                 }
 
                 if (TimeTotalHoursJob.Time >= TimeBkdHoursJob.Time)
@@ -299,10 +299,10 @@ namespace TimeEntryV3.Views
             {
                 lblClkinHoursInD.Text = TimeClkinHoursInD.Time?.ToString(@"hh\:mm");
 
-                if (TimeClkinHoursInD.Time >= TimeClkoutHoursInD.Time)
+                if (TimeClkoutHoursInD.Time >= TimeClkinHoursInD.Time)
                 {
-                    lblBkdHoursInD.Text = (TimeClkinHoursInD.Time - TimeClkoutHoursInD.Time)?.ToString(@"hh\:mm");
-                    TimeBkdHoursInD.Time = TimeClkinHoursInD.Time - TimeClkoutHoursInD.Time;
+                    lblBkdHoursInD.Text = (TimeClkoutHoursInD.Time - TimeClkinHoursInD.Time)?.ToString(@"hh\:mm");
+                    TimeBkdHoursInD.Time = TimeClkoutHoursInD.Time - TimeClkinHoursInD.Time;
                 }
 
                 if (TimeTotalHoursInD.Time >= TimeBkdHoursInD.Time)
@@ -328,10 +328,10 @@ namespace TimeEntryV3.Views
             {
                 lblClkoutHoursInD.Text = TimeClkoutHoursInD.Time?.ToString(@"hh\:mm");
 
-                if (TimeClkinHoursInD.Time >= TimeClkoutHoursInD.Time)
+                if (TimeClkoutHoursInD.Time >= TimeClkinHoursInD.Time)
                 {
-                    lblBkdHoursInD.Text = (TimeClkinHoursInD.Time - TimeClkoutHoursInD.Time)?.ToString(@"hh\:mm");
-                    TimeBkdHoursInD.Time = TimeClkinHoursInD.Time - TimeClkoutHoursInD.Time;
+                    lblBkdHoursInD.Text = (TimeClkoutHoursInD.Time - TimeClkinHoursInD.Time)?.ToString(@"hh\:mm");
+                    TimeBkdHoursInD.Time = TimeClkoutHoursInD.Time - TimeClkinHoursInD.Time;
                 }
 
                 if (TimeTotalHoursInD.Time >= TimeBkdHoursInD.Time)

@@ -61,10 +61,11 @@ namespace TimeEntryV3.Views
         }
         void setDuration()
         {
-            // TimePicker.Time is a TimeSpan within one day, so a clock-out before clock-in gives a
-            // negative value, e.g. 08:00 to 17:30 shows 9.50 but 22:00 to 06:00 shows -16.00.
+            // TimePicker.Time is a TimeSpan within one day, so a clock-out before clock-in crosses
+            // midnight, e.g. 08:00 to 17:30 shows 9.50 and 22:00 to 06:00 shows 8.00.
             // Lunch times are not subtracted here.
             double totalHours = (ClockOut.Time - ClockIn.Time).Value.TotalHours;
+            if (totalHours < 0) totalHours += 24;
             lblDuration.Text = totalHours.ToString("N2");
 
         }

@@ -146,13 +146,13 @@ public partial class AddTimeDetails : TabbedPage
             this.lblClkinHoursProj.Text = this.TimeClkinHoursProj.Time?.ToString(@"hh\:mm");
             // When this condition is false, booked hours keep their previous value, and remaining
             // hours are worked out from that older figure.
-            if (this.TimeClkinHoursProj.Time >= this.TimeClkoutHoursProj.Time)
+            if (this.TimeClkoutHoursProj.Time >= this.TimeClkinHoursProj.Time)
             {
-                this.lblBkdHoursProj.Text = (this.TimeClkinHoursProj.Time - this.TimeClkoutHoursProj.Time)?.ToString(@"hh\:mm");
+                this.lblBkdHoursProj.Text = (this.TimeClkoutHoursProj.Time - this.TimeClkinHoursProj.Time)?.ToString(@"hh\:mm");
                 // The booked picker must be set before the remaining check below, because that
                 // check reads TimeBkdHoursProj.Time. Setting it also runs
                 // TimeBkdHoursProj_PropertyChanged, which writes the same label text again.
-                this.TimeBkdHoursProj.Time = this.TimeClkinHoursProj.Time - this.TimeClkoutHoursProj.Time;
+                this.TimeBkdHoursProj.Time = this.TimeClkoutHoursProj.Time - this.TimeClkinHoursProj.Time;
             }
             // Remaining hours change only when total is at least booked. For example, total 08:00
             // and booked 03:15 give 04:45. If booked is more than total, remaining keeps its last
@@ -171,10 +171,10 @@ public partial class AddTimeDetails : TabbedPage
         if (e.PropertyName.ToString() == "Time")
         {
             this.lblClkoutHoursProj.Text = this.TimeClkoutHoursProj.Time?.ToString(@"hh\:mm");
-            if (this.TimeClkinHoursProj.Time >= this.TimeClkoutHoursProj.Time)
+            if (this.TimeClkoutHoursProj.Time >= this.TimeClkinHoursProj.Time)
             {
-                this.lblBkdHoursProj.Text = (this.TimeClkinHoursProj.Time - this.TimeClkoutHoursProj.Time)?.ToString(@"hh\:mm");
-                this.TimeBkdHoursProj.Time = this.TimeClkinHoursProj.Time - this.TimeClkoutHoursProj.Time;
+                this.lblBkdHoursProj.Text = (this.TimeClkoutHoursProj.Time - this.TimeClkinHoursProj.Time)?.ToString(@"hh\:mm");
+                this.TimeBkdHoursProj.Time = this.TimeClkoutHoursProj.Time - this.TimeClkinHoursProj.Time;
             }
             if (this.TimeTotalHoursProj.Time >= this.TimeBkdHoursProj.Time)
             {
@@ -213,10 +213,10 @@ public partial class AddTimeDetails : TabbedPage
         if (e.PropertyName.ToString() == "Time")
         {
             this.lblClkinHoursJob.Text = this.TimeClkinHoursJob.Time?.ToString(@"hh\:mm");
-            if (this.TimeClkinHoursJob.Time >= this.TimeClkoutHoursJob.Time)
+            if (this.TimeClkoutHoursJob.Time >= this.TimeClkinHoursJob.Time)
             {
-                this.lblBkdHoursJob.Text = (this.TimeClkinHoursJob.Time - this.TimeClkoutHoursJob.Time)?.ToString(@"hh\:mm");
-                this.TimeBkdHoursJob.Time = this.TimeClkinHoursJob.Time - this.TimeClkoutHoursJob.Time;
+                this.lblBkdHoursJob.Text = (this.TimeClkoutHoursJob.Time - this.TimeClkinHoursJob.Time)?.ToString(@"hh\:mm");
+                this.TimeBkdHoursJob.Time = this.TimeClkoutHoursJob.Time - this.TimeClkinHoursJob.Time;
             }
             // As on the Proj tab, remaining hours change only while total is at least booked.
             // Otherwise the old remaining value stays.
@@ -232,10 +232,10 @@ public partial class AddTimeDetails : TabbedPage
         if (e.PropertyName.ToString() == "Time")
         {
             this.lblClkoutHoursJob.Text = this.TimeClkoutHoursJob.Time?.ToString(@"hh\:mm");
-            if (this.TimeClkinHoursJob.Time >= this.TimeClkoutHoursJob.Time)
+            if (this.TimeClkoutHoursJob.Time >= this.TimeClkinHoursJob.Time)
             {
-                this.lblBkdHoursJob.Text = (this.TimeClkinHoursJob.Time - this.TimeClkoutHoursJob.Time)?.ToString(@"hh\:mm");
-                this.TimeBkdHoursJob.Time = this.TimeClkinHoursJob.Time - this.TimeClkoutHoursJob.Time;
+                this.lblBkdHoursJob.Text = (this.TimeClkoutHoursJob.Time - this.TimeClkinHoursJob.Time)?.ToString(@"hh\:mm");
+                this.TimeBkdHoursJob.Time = this.TimeClkoutHoursJob.Time - this.TimeClkinHoursJob.Time;
             }
             if (this.TimeTotalHoursJob.Time >= this.TimeBkdHoursJob.Time)
             {
@@ -274,10 +274,10 @@ public partial class AddTimeDetails : TabbedPage
         if(e.PropertyName.ToString() == "Time")
         {
             this.lblClkinHoursInD.Text = this.TimeClkinHoursInD.Time?.ToString(@"hh\:mm");
-            if (this.TimeClkinHoursInD.Time >= this.TimeClkoutHoursInD.Time)
+            if (this.TimeClkoutHoursInD.Time >= this.TimeClkinHoursInD.Time)
             {
-                this.lblBkdHoursInD.Text = (this.TimeClkinHoursInD.Time - this.TimeClkoutHoursInD.Time)?.ToString(@"hh\:mm");
-                this.TimeBkdHoursInD.Time = this.TimeClkinHoursInD.Time - this.TimeClkoutHoursInD.Time;
+                this.lblBkdHoursInD.Text = (this.TimeClkoutHoursInD.Time - this.TimeClkinHoursInD.Time)?.ToString(@"hh\:mm");
+                this.TimeBkdHoursInD.Time = this.TimeClkoutHoursInD.Time - this.TimeClkinHoursInD.Time;
             }
             // Remaining hours change only while total is at least booked. For example, total 08:00
             // and booked 08:00 give 00:00.
@@ -293,10 +293,10 @@ public partial class AddTimeDetails : TabbedPage
         if(e.PropertyName.ToString() == "Time")
         {
             this.lblClkoutHoursInD.Text = this.TimeClkoutHoursInD.Time?.ToString(@"hh\:mm");
-            if (this.TimeClkinHoursInD.Time >= this.TimeClkoutHoursInD.Time)
+            if (this.TimeClkoutHoursInD.Time >= this.TimeClkinHoursInD.Time)
             {
-                this.lblBkdHoursInD.Text = (this.TimeClkinHoursInD.Time - this.TimeClkoutHoursInD.Time)?.ToString(@"hh\:mm");
-                this.TimeBkdHoursInD.Time = this.TimeClkinHoursInD.Time - this.TimeClkoutHoursInD.Time;
+                this.lblBkdHoursInD.Text = (this.TimeClkoutHoursInD.Time - this.TimeClkinHoursInD.Time)?.ToString(@"hh\:mm");
+                this.TimeBkdHoursInD.Time = this.TimeClkoutHoursInD.Time - this.TimeClkinHoursInD.Time;
             }
             if (this.TimeTotalHoursInD.Time >= this.TimeBkdHoursInD.Time)
             {

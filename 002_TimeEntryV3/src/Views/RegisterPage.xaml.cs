@@ -287,8 +287,8 @@ public partial class RegisterPage : ContentPage
             // boxes.
             if (cPIN1.Text + cPIN2.Text + cPIN3.Text + cPIN4.Text == nPIN1.Text + nPIN2.Text + nPIN3.Text + nPIN4.Text)
             {
-                BtnRegister.Focus();
                 BtnRegister.IsEnabled= true;
+                BtnRegister.Focus();
             }
             else
             {

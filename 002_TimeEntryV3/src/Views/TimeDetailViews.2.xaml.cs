@@ -165,6 +165,9 @@ public partial class TimeDetailViews
 
     private void TimeDetailList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
     {
+        // Fires again with null when the selection is cleared; ignoring it avoids a null cast.
+        if (e.SelectedItem == null)
+            return;
         int autoid = (e.SelectedItem as TimeDetailsPageView).AutoID;
         Navigation.PushAsync(new AddDetailsPageNew2(autoid));
     }

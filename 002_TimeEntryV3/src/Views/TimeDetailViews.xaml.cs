@@ -219,8 +219,10 @@ public partial class TimeDetailViews : ContentPage
         // whole-hour digits, e.g. 7.5 -> "07.50" and 12.25 -> "12.25".
         return TimeSpan.FromHours(Convert.ToDouble(hours)).TotalHours.ToString("00.00");
     }
+    int stkColorRun;
     public async void SetStkColor(int stknum)
     {
+        int run = ++stkColorRun;
         StkFrameDay2.BackgroundColor = Colors.LightGray;
         StkFrameDay3.BackgroundColor = Colors.LightGray;
         StkFrameDay1.BackgroundColor = Colors.LightGray;
@@ -233,14 +235,16 @@ public partial class TimeDetailViews : ContentPage
         Day5.TextColor = Colors.Gray; Date5.TextColor = Colors.Gray; status5.TextColor = Colors.Gray;
 
         // SetStkColor is async void and callers do not await it, so the caller goes on filling the
-        // list while these animations run. A second tap before they finish can interleave two runs
-        // of this method.
+        // list while these animations run. A second tap before they finish starts a newer run, and
+        // this one then stops, so only the newest box is highlighted.
         await Task.WhenAll(
             StkFrameDay1.ScaleTo(1, sleepValue),
             StkFrameDay2.ScaleTo(1, sleepValue),
             StkFrameDay3.ScaleTo(1, sleepValue),
             StkFrameDay4.ScaleTo(1, sleepValue),
             StkFrameDay5.ScaleTo(1, sleepValue));
+        if (run != stkColorRun)
+            return;
 
 
 

@@ -192,6 +192,7 @@ public partial class TimeWeeklyView : ContentPage
         fabBtnAddFrame.IsVisible = true;
         fabBtnDeleteFrame.IsVisible = false;
     }
+    int stkColorRun;
     /// <summary>
     /// This is async void, so callers do not wait for the animation. The constructor passes 5,
     /// which matches CurrentDate being the last box. A value outside 1 to 5 leaves every box grey
@@ -199,6 +200,7 @@ public partial class TimeWeeklyView : ContentPage
     /// </summary>
     public async void SetStkColor(int stknum)
     {
+            int run = ++stkColorRun;
             StkFrameDay2.BackgroundColor = Colors.LightGray;
             StkFrameDay3.BackgroundColor = Colors.LightGray;
             StkFrameDay1.BackgroundColor = Colors.LightGray;
@@ -229,6 +231,9 @@ public partial class TimeWeeklyView : ContentPage
                 StkFrameDay3.ScaleTo(1, sleepValue),
                 StkFrameDay4.ScaleTo(1, sleepValue),
                 StkFrameDay5.ScaleTo(1, sleepValue));
+            // A tap on another box while this run waited started a newer run, which highlights.
+            if (run != stkColorRun)
+                return;
         switch (stknum)
         {
             case 1:
@@ -271,6 +276,9 @@ public partial class TimeWeeklyView : ContentPage
     }
     private void TimeDetailList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
     {
+        // Fires again with null when the selection is cleared; ignoring it avoids a null cast.
+        if (e.SelectedItem == null)
+            return;
         var selitems = e.SelectedItem as TimeWeeklyPageView;
         Navigation.PushAsync(new AddDetailsPageNew2(selitems.AutoID));
     }

@@ -255,13 +255,13 @@ public partial class CrewTimeCardPage2 : ContentPage
         var model = this.BindingContext as CrewTimeCardViewModel;
         // Keeps the two radio buttons exclusive. When Shift becomes checked while Manual is still
         // checked, Manual is cleared and the card type is set to "Shift".
-        if (e.PropertyName.ToString() == "Checked" && radManual.IsChecked == true && radShift.IsChecked == true)
+        if (e.PropertyName.ToString() == "IsChecked" && radManual.IsChecked == true && radShift.IsChecked == true)
         {
             radManual.IsChecked = false;
             model.TimeCardType = "Shift";
         }
         // Checking Shift runs the shift selection every time, not only when Manual was set.
-        if (e.PropertyName.ToString() == "Checked" && radShift.IsChecked == true)
+        if (e.PropertyName.ToString() == "IsChecked" && radShift.IsChecked == true)
         {
             model.SelectShiftCommand.Execute(null);
         }
@@ -272,7 +272,7 @@ public partial class CrewTimeCardPage2 : ContentPage
         var model = this.BindingContext as CrewTimeCardViewModel;
         // Mirrors the Shift handler. Checking Manual clears Shift and sets the card type to
         // "Manual".
-        if (e.PropertyName.ToString() == "Checked" && radShift.IsChecked == true && radManual.IsChecked == true)
+        if (e.PropertyName.ToString() == "IsChecked" && radShift.IsChecked == true && radManual.IsChecked == true)
         {
             radShift.IsChecked = false;
             model.TimeCardType = "Manual";
