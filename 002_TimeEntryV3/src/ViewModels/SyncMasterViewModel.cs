@@ -554,11 +554,6 @@ namespace TimeEntryV3.ViewModels
                 {
                     switch (master.MasterName)
                     {
-                        case "CompanySite":
-                            // Not reached: CompanySite is synced before the loop.
-                            this.SyncMasterDetail<CompanySite>();
-                            this.SyncMasterDetail<UserCompanyList>();
-                            break;
                         case "Employee":
                             this.SyncMasterDetailNew<Employee>();
                             break;
