@@ -120,9 +120,9 @@ namespace HttpPackage
                 }
                 else
                 {
-                    string EmpResponse = Res.Content.ReadAsStringAsync().Result;
+                    string responseBody = Res.Content.ReadAsStringAsync().Result;
                     errorMessage = "Success";
-                    return EmpResponse;
+                    return responseBody;
                 }
             }
             catch (Exception ex)
@@ -160,9 +160,9 @@ namespace HttpPackage
                 }
                 else
                 {
-                    string EmpResponse = Res.Content.ReadAsStringAsync().Result;
+                    string responseBody = Res.Content.ReadAsStringAsync().Result;
                     errorMessage = "Success";
-                    return EmpResponse;
+                    return responseBody;
                 }
             }
             catch (Exception ex)
@@ -201,9 +201,9 @@ namespace HttpPackage
                 }
                 else
                 {
-                    string EmpResponse = Res.Content.ReadAsStringAsync().Result;
+                    string responseBody = Res.Content.ReadAsStringAsync().Result;
                     errorMessage = "Success";
-                    return EmpResponse;
+                    return responseBody;
                 }
             }
             catch (Exception ex)
@@ -233,11 +233,11 @@ namespace HttpPackage
                         Parameter = Convert.ToBase64String(System.Text.ASCIIEncoding.ASCII.GetBytes(string.Format("{0}:{1}", UserName, Password)));
                         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(Scheme, Parameter);
                     }
-                    var postTask = client.PostAsync(requestUri, new StringContent(JsonConvert.SerializeObject(t), Encoding.UTF8, "application/json")).Result;
-                    if (!postTask.IsSuccessStatusCode)
+                    var Res = client.PostAsync(requestUri, new StringContent(JsonConvert.SerializeObject(t), Encoding.UTF8, "application/json")).Result;
+                    if (!Res.IsSuccessStatusCode)
                     {
 
-                        errorMessage = $"{(int)postTask.StatusCode} ({postTask.ReasonPhrase})";
+                        errorMessage = $"{(int)Res.StatusCode} ({Res.ReasonPhrase})";
                         return false;
                     }
                     else
@@ -270,10 +270,10 @@ namespace HttpPackage
                         Parameter = Convert.ToBase64String(System.Text.ASCIIEncoding.ASCII.GetBytes(string.Format("{0}:{1}", UserName, Password)));
                         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(Scheme, Parameter);
                     }
-                    var postTask = client.PostAsync(requestUri, new StringContent(JsonConvert.SerializeObject(tList), Encoding.UTF8, "application/json")).Result;
-                    if (!postTask.IsSuccessStatusCode)
+                    var Res = client.PostAsync(requestUri, new StringContent(JsonConvert.SerializeObject(tList), Encoding.UTF8, "application/json")).Result;
+                    if (!Res.IsSuccessStatusCode)
                     {
-                        errorMessage = $"{(int)postTask.StatusCode} ({postTask.ReasonPhrase})";
+                        errorMessage = $"{(int)Res.StatusCode} ({Res.ReasonPhrase})";
                         return false;
                     }
                     else
@@ -320,9 +320,9 @@ namespace HttpPackage
                 }
                 else
                 {
-                    string EmpResponse = Res.Content.ReadAsStringAsync().Result;
+                    string responseBody = Res.Content.ReadAsStringAsync().Result;
                     errorMessage = "Success";
-                    return EmpResponse;
+                    return responseBody;
                 }
             }
             catch (Exception ex)
