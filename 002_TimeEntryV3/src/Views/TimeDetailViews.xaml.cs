@@ -12,6 +12,8 @@ using TimeEntryV3.Models;
 using TimeEntryV3.ViewModels;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Layouts;
+using Microsoft.Maui.Platform;
+using System.Dynamic;
 using DatePicker = Microsoft.Maui.Controls.DatePicker;
 
 namespace TimeEntryV3.Views;
