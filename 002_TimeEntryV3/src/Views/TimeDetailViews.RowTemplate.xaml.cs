@@ -1,7 +1,7 @@
 #pragma warning disable
 namespace TimeEntryV3.Views {
 public partial class TimeDetailViews : global::Microsoft.Maui.Controls.ContentPage {
-private sealed partial class ab
+private sealed partial class RowTemplate
 {
 internal TimeDetailViews root;
 /// <summary>

@@ -38,7 +38,7 @@ public partial class TimeDetailViews : ContentPage
     public TimeDetailViews()
 	{
         InitializeComponent();
-        TimeDetailList.ItemTemplate = new DataTemplate(new ab { root = this }.LoadDataTemplate);
+        TimeDetailList.ItemTemplate = new DataTemplate(new RowTemplate { root = this }.LoadDataTemplate);
         btnBack.Text = WebUtility.HtmlDecode("&lt;");
         btnNext.Text = WebUtility.HtmlDecode("&gt;");
         scaleValue = 1.1;
@@ -50,7 +50,7 @@ public partial class TimeDetailViews : ContentPage
         // The button text and the scale and timing values set in the constructor must therefore be
         // set again.
         InitializeComponent();
-        TimeDetailList.ItemTemplate = new DataTemplate(new ab { root = this }.LoadDataTemplate);
+        TimeDetailList.ItemTemplate = new DataTemplate(new RowTemplate { root = this }.LoadDataTemplate);
         btnBack.Text = WebUtility.HtmlDecode("&lt;");
         btnNext.Text = WebUtility.HtmlDecode("&gt;");
         scaleValue = 1.1;
