@@ -259,27 +259,27 @@ public partial class TimeDetailViews : ContentPage
                 // to scale 1, so only one box stays enlarged.
                 StkFrameDay1.BackgroundColor = Color.FromArgb("#004b85"); //DarkBlue;
                 Day1.TextColor = Colors.Black; Date1.TextColor = Colors.Black; status1.TextColor = Colors.Black;
-                await StkFrameDay1.ScaleTo(1.1, sleepValue);
+                await StkFrameDay1.ScaleTo(scaleValue, sleepValue);
                 break;
             case 2:
                 StkFrameDay2.BackgroundColor = Color.FromArgb("#004b85"); //DarkBlue;
                 Day2.TextColor = Colors.Black; Date2.TextColor = Colors.Black; status2.TextColor = Colors.Black;
-                await StkFrameDay2.ScaleTo(1.1, sleepValue);
+                await StkFrameDay2.ScaleTo(scaleValue, sleepValue);
                 break;
             case 3:
                 StkFrameDay3.BackgroundColor = Color.FromArgb("#004b85"); //DarkBlue;
                 Day3.TextColor = Colors.Black; Date3.TextColor = Colors.Black; status3.TextColor = Colors.Black;
-                await StkFrameDay3.ScaleTo(1.1, sleepValue);
+                await StkFrameDay3.ScaleTo(scaleValue, sleepValue);
                 break;
             case 4:
                 StkFrameDay4.BackgroundColor = Color.FromArgb("#004b85"); //DarkBlue;
                 Day4.TextColor = Colors.Black; Date4.TextColor = Colors.Black; status4.TextColor = Colors.Black;
-                await StkFrameDay4.ScaleTo(1.1, sleepValue);
+                await StkFrameDay4.ScaleTo(scaleValue, sleepValue);
                 break;
             case 5:
                 StkFrameDay5.BackgroundColor = Color.FromArgb("#004b85"); //DarkBlue;
                 Day5.TextColor = Colors.Black; Date5.TextColor = Colors.Black; status5.TextColor = Colors.Black;
-                await StkFrameDay5.ScaleTo(1.1, sleepValue);
+                await StkFrameDay5.ScaleTo(scaleValue, sleepValue);
                 break;
         }
 

@@ -44,31 +44,31 @@ public partial class TimeWeeklyView : ContentPage
         switch (currentTap)
         {
             case 1:
-                if (StkFrameDay1.Scale == 1.1)
+                if (StkFrameDay1.Scale == scaleValue)
                 {
                     nextPage();
                 }
                 break;
             case 2:
-                if (StkFrameDay2.Scale == 1.1)
+                if (StkFrameDay2.Scale == scaleValue)
                 {
                     nextPage();
                 }
                 break;
             case 3:
-                if (StkFrameDay3.Scale == 1.1)
+                if (StkFrameDay3.Scale == scaleValue)
                 {
                     nextPage();
                 }
                 break;
             case 4:
-                if (StkFrameDay4.Scale == 1.1)
+                if (StkFrameDay4.Scale == scaleValue)
                 {
                     nextPage();
                 }
                 break;
             case 5:
-                if (StkFrameDay5.Scale == 1.1)
+                if (StkFrameDay5.Scale == scaleValue)
                 {
                     nextPage();
                 }

@@ -241,35 +241,35 @@ public partial class TimeWeeklyView : ContentPage
                 Day1.TextColor = Colors.Black;
                 Date1.TextColor = Colors.Black;
                 status1.TextColor = Colors.Black;
-                await StkFrameDay1.ScaleTo(1.1, sleepValue);
+                await StkFrameDay1.ScaleTo(scaleValue, sleepValue);
                 break;
             case 2:
                 StkFrameDay2.BackgroundColor = Color.FromArgb("#004b85");
                 Day2.TextColor = Colors.Black;
                 Date2.TextColor = Colors.Black;
                 status2.TextColor = Colors.Black;
-                await StkFrameDay2.ScaleTo(1.1, sleepValue);
+                await StkFrameDay2.ScaleTo(scaleValue, sleepValue);
                 break;
             case 3:
                 StkFrameDay3.BackgroundColor = Color.FromArgb("#004b85");
                 Day3.TextColor = Colors.Black;
                 Date3.TextColor = Colors.Black;
                 status3.TextColor = Colors.Black;
-                await StkFrameDay3.ScaleTo(1.1, sleepValue);
+                await StkFrameDay3.ScaleTo(scaleValue, sleepValue);
                 break;
             case 4:
                 StkFrameDay4.BackgroundColor = Color.FromArgb("#004b85");
                 Day4.TextColor = Colors.Black;
                 Date4.TextColor = Colors.Black;
                 status4.TextColor = Colors.Black;
-                await StkFrameDay4.ScaleTo(1.1, sleepValue);
+                await StkFrameDay4.ScaleTo(scaleValue, sleepValue);
                 break;
             case 5:
                 StkFrameDay5.BackgroundColor = Color.FromArgb("#004b85");
                 Day5.TextColor = Colors.Black;
                 Date5.TextColor = Colors.Black;
                 status5.TextColor = Colors.Black;
-                await StkFrameDay5.ScaleTo(1.1, sleepValue);
+                await StkFrameDay5.ScaleTo(scaleValue, sleepValue);
                 break;
         }
 
