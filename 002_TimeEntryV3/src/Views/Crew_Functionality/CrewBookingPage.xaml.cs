@@ -64,8 +64,8 @@ public partial class CrewBookingPage : ContentPage
 		var CrewTimeCardID = (e.SelectedItem as CrewTimeCardListView).CrewTimeCardID;
 		var ClockInDate = (e.SelectedItem as CrewTimeCardListView).ClockInDate;
 		var CrewID = (e.SelectedItem as CrewTimeCardListView).CrewID;
-		var rew = (e.SelectedItem as CrewTimeCardListView).CrewDescription;
-		Navigation.PushAsync(new CrewTimeCardPage2(ClockInDate, CrewID,rew,false));
+		var crewDescription = (e.SelectedItem as CrewTimeCardListView).CrewDescription;
+		Navigation.PushAsync(new CrewTimeCardPage2(ClockInDate, CrewID,crewDescription,false));
 
 	}
 	protected override void OnAppearing()

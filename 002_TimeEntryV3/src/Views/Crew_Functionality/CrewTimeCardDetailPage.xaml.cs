@@ -44,7 +44,7 @@ public partial class CrewTimeCardDetailPage : ContentPage
 								  .Select(x => x.TimeCardStatus)
 								   .FirstOrDefault();
 			
-			var totalHours = lstTemp.Where(x => x.Company == Session.Company && x.CrewTimeCardID == vm.CrewTimeCardID)
+			var remainingHours = lstTemp.Where(x => x.Company == Session.Company && x.CrewTimeCardID == vm.CrewTimeCardID)
 								  .Select(x => x.RemainingHours)
 								   .FirstOrDefault();
 			
@@ -58,7 +58,7 @@ public partial class CrewTimeCardDetailPage : ContentPage
 			{
 				// The remaining hours of the card are passed as the hours available to the new
 				// entry, with the clock-in date reduced to its date part.
-				Navigation.PushAsync(new AddTimeDetailsPage(dt.Date, crewCardId, totalHours,false,"",null));
+				Navigation.PushAsync(new AddTimeDetailsPage(dt.Date, crewCardId, remainingHours,false,"",null));
 			}
 			else
 			{
@@ -75,8 +75,7 @@ public partial class CrewTimeCardDetailPage : ContentPage
         CrewTimeDetailsListView detail = (e.SelectedItem as CrewTimeDetailsListView);
         if (detail == null)
             return;
-        int crewtimedetailid = detail.CrewTimeDetailID;
-        this.Navigation.PushAsync(new AddTimeDetailsPage(crewtimedetailid));
+        this.Navigation.PushAsync(new AddTimeDetailsPage(detail.CrewTimeDetailID));
     }
 
     void chkDeleteAll_CheckedChanged(System.Object sender, Microsoft.Maui.Controls.CheckedChangedEventArgs e)
@@ -129,18 +128,18 @@ public partial class CrewTimeCardDetailPage : ContentPage
 
             // Counts rows still unmarked; when none remain, the header box is checked so it
             // matches the rows.
-            var temp = 0;
+            var unmarkedCount = 0;
             if (detailList != null)
             {
                 foreach (CrewTimeDetailsListView detail in detailList)
                 {
                     if (detail.delete == false)
                     {
-                        temp = temp + 1;
+                        unmarkedCount = unmarkedCount + 1;
                     }
                 }
             }
-            if (temp == 0)
+            if (unmarkedCount == 0)
             {
                 chkDeleteAll.IsChecked = true;
             }
@@ -149,18 +148,18 @@ public partial class CrewTimeCardDetailPage : ContentPage
         {
             // Counts rows still marked; the delete button is hidden and the header box cleared
             // only when no row is marked.
-            var temp = 0;
+            var markedCount = 0;
             if (detailList != null)
             {
                 foreach (CrewTimeDetailsListView detail in detailList)
                 {
                     if (detail.delete == true)
                     {
-                        temp = temp + 1;
+                        markedCount = markedCount + 1;
                     }
                 }
             }
-            if (temp == 0)
+            if (markedCount == 0)
             {
                 chkDeleteAll.IsChecked = false;
                 fabBtnDeleteDetail.IsVisible = false;

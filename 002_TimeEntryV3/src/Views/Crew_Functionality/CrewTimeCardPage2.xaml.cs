@@ -16,18 +16,18 @@ public partial class CrewTimeCardPage2 : ContentPage
     {
         InitializeComponent();
 
-        Color col1 = Color.FromArgb("#333333");
+        Color labelColor = Color.FromArgb("#333333");
 
         this.BackgroundColor = Color.FromArgb("#f3f3f3");  //here new_form color 
 
         ImgLocation.Source = "LocationPin.png";
         lblCompanyName.Text = Session.CompanyName?.Trim() + " " + Session.SiteName?.Trim();
 
-        lblCompanyName.TextColor = col1;
+        lblCompanyName.TextColor = labelColor;
         radManual.FindByName<Label>("radManualLabel").Text = "Manual";
-        radManual.TextColor = col1;
+        radManual.TextColor = labelColor;
         radShift.FindByName<Label>("radShiftLabel").Text = "Shift";
-        radShift.TextColor = col1;
+        radShift.TextColor = labelColor;
         lblLunch.Text = "Lunch";
 
         lblLunch.TextColor = Color.FromArgb("#333333");
@@ -40,18 +40,18 @@ public partial class CrewTimeCardPage2 : ContentPage
     {
         InitializeComponent();
 
-        Color col1 = Color.FromArgb("#333333");
+        Color labelColor = Color.FromArgb("#333333");
 
         this.BackgroundColor = Color.FromArgb("#f3f3f3");  //here new_form color 
 
         ImgLocation.Source = "LocationPin.png";
         lblCompanyName.Text = Session.CompanyName?.Trim() + " " + Session.SiteName?.Trim();
 
-        lblCompanyName.TextColor = col1;
+        lblCompanyName.TextColor = labelColor;
         radManual.FindByName<Label>("radManualLabel").Text = "Manual";
-        radManual.TextColor = col1;
+        radManual.TextColor = labelColor;
         radShift.FindByName<Label>("radShiftLabel").Text = "Shift";
-        radShift.TextColor = col1;
+        radShift.TextColor = labelColor;
         lblLunch.Text = "Lunch";
 
         lblLunch.TextColor = Color.FromArgb("#333333");
@@ -179,7 +179,6 @@ public partial class CrewTimeCardPage2 : ContentPage
     private void SetDuration()
     {
         var model = this.BindingContext as CrewTimeCardViewModel;
-        var times = model.ClockOutTime - model.ClockInTime;
         model.Duration = GetDuration(model.ClockInTime, model.ClockOutTime, model.LunchStartTime, model.LunchEndTime, model.LunchStatus);
     }
 
