@@ -328,8 +328,8 @@ public class CrewTimeCardViewModel : BaseViewModel
                 List<CrewTimeDetails> TimeDetData = dbTimeDet.GetAllContactsData();
                 if (TimeDetData != null)
                 {
-                    decimal totallm = TimeDetData.Where(x => x.CrewTimeCardID == timeEntryTable.CrewTimeCardID).Select(x => x.LaborHours).Sum();
-                    timeEntryTable.RemainingHours = Convert.ToDecimal(_duration.TotalHours) - totallm;
+                    decimal bookedHours = TimeDetData.Where(x => x.CrewTimeCardID == timeEntryTable.CrewTimeCardID).Select(x => x.LaborHours).Sum();
+                    timeEntryTable.RemainingHours = Convert.ToDecimal(_duration.TotalHours) - bookedHours;
                 }
                 // A stand-down card may have more booked detail hours than duration; any other
                 // card is rejected here.
@@ -344,9 +344,9 @@ public class CrewTimeCardViewModel : BaseViewModel
                 List<CrewTimeCard> TimeCardData = database1.GetAllContactsData();
                 // Only one card is allowed per company, crew and date, so another card on the
                 // target date blocks the save.
-                var timecardDate = TimeCardData.Where(x => x.Company == Session.Company && x.CrewCode == SelectedCrewID
+                var cardOnDate = TimeCardData.Where(x => x.Company == Session.Company && x.CrewCode == SelectedCrewID
                        && x.ClockInDate.Date == _timeCardDate.Date).FirstOrDefault();
-                if (timecardDate != null && timecardDate.CrewTimeCardID != timeEntryTable.CrewTimeCardID)
+                if (cardOnDate != null && cardOnDate.CrewTimeCardID != timeEntryTable.CrewTimeCardID)
                 {
                     IsTCSaved = false;
                     SaveTCResultPhase = "Time Card already exist for the entered date";
@@ -374,8 +374,8 @@ public class CrewTimeCardViewModel : BaseViewModel
                     // each detail's paid hours.
                     foreach (var timeDet in TimeDetData.Where(x => x.CrewTimeCardID == timeEntryTable.CrewTimeCardID))
                     {
-                        TimeSpan durTest = GetDuration(TimeSpan.FromMinutes(Math.Round((double)timeDet.ClockInTime * 60)), TimeSpan.FromMinutes(Math.Round((double)timeDet.ClockOutTime * 60)), TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.LunchStart * 60)), TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.LunchEnd * 60)), timeEntryTable.LunchStatus);
-                        timeDet.LaborHours = (decimal)durTest.TotalHours;
+                        TimeSpan timeDiff = GetDuration(TimeSpan.FromMinutes(Math.Round((double)timeDet.ClockInTime * 60)), TimeSpan.FromMinutes(Math.Round((double)timeDet.ClockOutTime * 60)), TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.LunchStart * 60)), TimeSpan.FromMinutes(Math.Round((double)timeEntryTable.LunchEnd * 60)), timeEntryTable.LunchStatus);
+                        timeDet.LaborHours = (decimal)timeDiff.TotalHours;
                         dbTimeDet.UpdateContact(timeDet);
                     }
                 }
@@ -385,8 +385,8 @@ public class CrewTimeCardViewModel : BaseViewModel
                 TimeDetData = dbTimeDet.GetAllContactsData();
                 if (TimeDetData != null)
                 {
-                    decimal totallm = TimeDetData.Where(x => x.CrewTimeCardID == timeEntryTable.CrewTimeCardID).Select(x => x.LaborHours).Sum();
-                    timeEntryTable.RemainingHours = Convert.ToDecimal(_duration.TotalHours) - totallm;
+                    decimal bookedHours = TimeDetData.Where(x => x.CrewTimeCardID == timeEntryTable.CrewTimeCardID).Select(x => x.LaborHours).Sum();
+                    timeEntryTable.RemainingHours = Convert.ToDecimal(_duration.TotalHours) - bookedHours;
                     database.UpdateContact(timeEntryTable);
                 }
             }
@@ -396,8 +396,8 @@ public class CrewTimeCardViewModel : BaseViewModel
                 List<CrewTimeDetails> TimeDetData = dbTimeDet.GetAllContactsData();
                 if (TimeDetData != null)
                 {
-                    decimal totallm = TimeDetData.Where(x => x.CrewTimeCardID == timeEntryTable.CrewTimeCardID).Select(x => x.LaborHours).Sum();
-                    timeEntryTable.RemainingHours = Convert.ToDecimal(_duration.TotalHours) - totallm;
+                    decimal bookedHours = TimeDetData.Where(x => x.CrewTimeCardID == timeEntryTable.CrewTimeCardID).Select(x => x.LaborHours).Sum();
+                    timeEntryTable.RemainingHours = Convert.ToDecimal(_duration.TotalHours) - bookedHours;
                 }
                 // A new card has no detail rows yet, so remaining hours are reset to the full
                 // duration whatever the sum above gave.
@@ -444,7 +444,7 @@ public class CrewTimeCardViewModel : BaseViewModel
         var crewEmployeesList = dbCrewmaster.GetAllContactsData()
             .Where(x => x.Company == Session.Company && x.CrewID == SelectedCrewID);
         DatabaseRepositary<CrewEmployee> dbCrewEmployee = new();
-        List<CrewEmployee> CnectivityData = dbCrewEmployee.GetAllContactsData();
+        List<CrewEmployee> existingCrewEmployees = dbCrewEmployee.GetAllContactsData();
         DatabaseRepositary<Roles> dbRoles = new();
         List<Roles> roleTable = dbRoles.GetAllContactsData();
         foreach (var crewEmployeeItem in crewEmployeesList)
@@ -464,7 +464,7 @@ public class CrewTimeCardViewModel : BaseViewModel
             crewEmployee.TILCodeDesc = "";
             crewEmployee.IsSelected = true;
             // An AutoID of zero means no matching row exists for this card and employee.
-            if ((CnectivityData.Where(x => x.Company == Session.Company && x.CrewTimeCardID == CurrentCrewTimeCardID && x.EmpID == crewEmployee.EmpID).Select(x => x.AutoID).FirstOrDefault()) == 0)
+            if ((existingCrewEmployees.Where(x => x.Company == Session.Company && x.CrewTimeCardID == CurrentCrewTimeCardID && x.EmpID == crewEmployee.EmpID).Select(x => x.AutoID).FirstOrDefault()) == 0)
             {
                 dbCrewEmployee.InsertContact(crewEmployee);
             }

@@ -499,9 +499,9 @@ public class CrewTimeDetailsViewModel : BaseViewModel
         }
 
         DatabaseRepositary<Roles> db5 = new DatabaseRepositary<Roles>();
-        var localEmployeeRecords = db5.GetAllContactsData();
+        var roleRecords = db5.GetAllContactsData();
 
-        var EmployeeRoles = localEmployeeRecords.Where(x => x.Company == Session.Company && x.EmpID == Session.EmpID);
+        var EmployeeRoles = roleRecords.Where(x => x.Company == Session.Company && x.EmpID == Session.EmpID);
         if (EmployeeRoles != null)
         {
             RoleCodeList = EmployeeRoles.Cast<Roles>().ToList();
@@ -509,7 +509,7 @@ public class CrewTimeDetailsViewModel : BaseViewModel
 
         // The primary role becomes the default selection. If there is none, the role stays unset
         // and Project and Job pages fail the role check until one is chosen.
-        var DefaultRole = localEmployeeRecords.Where(x => x.Company == Session.Company && x.EmpID == Session.EmpID && x.IsPrimary == true).FirstOrDefault();
+        var DefaultRole = roleRecords.Where(x => x.Company == Session.Company && x.EmpID == Session.EmpID && x.IsPrimary == true).FirstOrDefault();
         if (DefaultRole != null)
         {
             SelectedRoleCodeID = DefaultRole.RoleCode;
@@ -547,8 +547,8 @@ public class CrewTimeDetailsViewModel : BaseViewModel
     {
         // TimeSpan.TotalHours is converted to decimal hours, so 1h30m becomes 1.5. Every
         // stored time below uses this decimal-hours form, and hours are compared to the minute.
-        Decimal BookedHours = Convert.ToDecimal(_bookedHours.TotalHours);
-        if (BookedHours <= 0)
+        Decimal bookedHrs = Convert.ToDecimal(_bookedHours.TotalHours);
+        if (bookedHrs <= 0)
         {
             IsValidTimeDetails = false;
             TimeDetailsResultPhase = "Booked hours cannot be zero";
@@ -569,7 +569,7 @@ public class CrewTimeDetailsViewModel : BaseViewModel
                 // already deducted from RemainingHours. Example: with 2.0 remaining and an entry
                 // of 3.0 being changed to 4.5, the limit is 5.0, so the edit passes. A new entry
                 // keeps this at 0 unless an earlier load set it.
-                if (Math.Round((double)BookedHours * 60) > Math.Round((double)(Record.RemainingHours + PreviousTimeHrsBooked) * 60))
+                if (Math.Round((double)bookedHrs * 60) > Math.Round((double)(Record.RemainingHours + PreviousTimeHrsBooked) * 60))
                 {
                     IsValidTimeDetails = false;
                     TimeDetailsResultPhase = "Booked hours exceeds Time Card Duration";
@@ -946,7 +946,7 @@ public class CrewTimeDetailsViewModel : BaseViewModel
             timeDetailsRow.PhaseID = _selectedPhaseID;
             timeDetailsRow.PhaseName = _selectedPhaseName;
             // Blank means no operation and maps to 0. This mirrors GetTimeDetails, which shows 0
-            // as blank. A non-numeric string throws and is swallowed by the empty catch, leaving
+            // as blank. A non-numeric string throws to the caller, leaving
             // the fields after this one unset.
             timeDetailsRow.ProjectOperSeq = SelectedPhaseOperation == "" ? 0 : Convert.ToInt32(SelectedPhaseOperation);
             timeDetailsRow.ProjectOperSeqDesc = SelectedPhaseOperDesc;
@@ -1241,8 +1241,7 @@ public class CrewTimeDetailsViewModel : BaseViewModel
 
         DatabaseRepositary<CrewTimeCard> db4 = new DatabaseRepositary<CrewTimeCard>();
         var TimeCardsRecords = db4.GetAllContactsData().Where(x => x.Company == Session.Company);
-        List<CrewTimeCard> crewTimeCardsList = TimeCardsRecords.Cast<CrewTimeCard>().ToList();
-        return crewTimeCardsList;
+        return TimeCardsRecords.Cast<CrewTimeCard>().ToList();
     }
     #endregion
 

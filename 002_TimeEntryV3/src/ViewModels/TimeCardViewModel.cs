@@ -509,11 +509,11 @@ namespace TimeEntryV3.ViewModels
 
                         DatabaseRepositary<TimeCard> time = new DatabaseRepositary<TimeCard>();
                         var timeCards = time.GetAllContactsData();
-                        var timeCardId = timeCards.Where(x =>
+                        var timeCardCount = timeCards.Where(x =>
                                                    x.Company == Session.Company &&
                                                    x.EmployeeID == empCode &&
                                                    x.ClockInDate.Date == _timeCardDate.Date).Select(x => x.TimeCardID).Count();
-                        if (timeCardId > 0)
+                        if (timeCardCount > 0)
                         {
                             var timeCard = timeCards.Where(x =>
                                               x.Company == Session.Company &&
@@ -560,7 +560,7 @@ namespace TimeEntryV3.ViewModels
                             timeEntryTable.CreatedDate = System.DateTime.Now;
                             timeEntryTable.TimeCardStatus = "Pending";
 
-                            if (timeCardId > 0)
+                            if (timeCardCount > 0)
                             {
                                 countNotUpdated++;
                                 continue;
@@ -872,7 +872,7 @@ namespace TimeEntryV3.ViewModels
             {
                 ClockInTime = TimeSpan.FromHours(shiftCode.ClockIn);
                 ClockOutTime = TimeSpan.FromHours(shiftCode.ClockOut);
-                // This raw shift length is replaced at line 809 by paid time net of lunch.
+                // This raw shift length is replaced below by paid time net of lunch.
                 Duration = TimeSpan.FromHours(shiftCode.Length);
                 LunchStatus = shiftCode.LunchStatus;
                 LunchStartTime = TimeSpan.FromHours(shiftCode.LunchStart);

@@ -802,9 +802,9 @@ namespace TimeEntryV3.ViewModels
         /// </summary>
         void ValidateTimeDetails(string PageName)
         {
-            decimal txtBokkedHrs = Convert.ToDecimal(_bookedHours.TotalHours);
+            decimal bookedHrs = Convert.ToDecimal(_bookedHours.TotalHours);
             // Zero or negative booked hours are refused before any database read.
-            if (txtBokkedHrs <= 0)
+            if (bookedHrs <= 0)
             {
                 IsValidTimeDetails = false;
                 TimeDetailsResultPhase = "Booked hours cannot be zero";
@@ -825,7 +825,7 @@ namespace TimeEntryV3.ViewModels
                     // When editing, this row's old hours are added back, because the card's
                     // RemainingHours already has them subtracted. For example, a card with 2.0
                     // left and a row that held 3.0 may be rebooked up to 5.0.
-                    if (Math.Round((double)txtBokkedHrs * 60) > Math.Round((double)(CurrentTC.RemainingHours + PreviousTimeHrsBooked) * 60))
+                    if (Math.Round((double)bookedHrs * 60) > Math.Round((double)(CurrentTC.RemainingHours + PreviousTimeHrsBooked) * 60))
                     {
                         IsValidTimeDetails = false;
                         TimeDetailsResultPhase = "Booked hours exceeds Time Card Duration";
@@ -1022,7 +1022,7 @@ namespace TimeEntryV3.ViewModels
                 var data = databaseRepositary2.GetAllContactsData().Where(x => x.Company == timeDetailsRow.Company && x.TimeCardID == timeDetailsRow.TimeCardID).FirstOrDefault();
                 // FirstOrDefault can return null here. A null data throws, the catch below handles
                 // it, and by then the time detail has already been written.
-                data.RemainingHours = data.Duration - (decimal)TDTotalBookedHrs;
+                data.RemainingHours = data.Duration - TDTotalBookedHrs;
                 databaseRepositary2.UpdateContact(data);
 
                 IsTDSaved = true;
@@ -1058,9 +1058,8 @@ namespace TimeEntryV3.ViewModels
                 {
                     var cCode = SelectedCrewID;
                     var empCode = emp.EmpID;
-                    var empChkd = emp.IsSelected;
 
-                    if (empChkd)
+                    if (emp.IsSelected)
                     {
                         cntTotalSelected++;
                         // A fresh TimeDetails for each employee, so TimeDetailID is 0 and every
@@ -1070,10 +1069,10 @@ namespace TimeEntryV3.ViewModels
                         timeDetailsRow.EmployeeID = empCode;
 
                         var roleCd = string.Empty;
-                        var data3 = AllCrewEmp.Where(x => x.Company == Session.Company && x.CrewID == cCode && x.EmpID == empCode).FirstOrDefault();
-                        if (data3 != null)
+                        var crewMember = AllCrewEmp.Where(x => x.Company == Session.Company && x.CrewID == cCode && x.EmpID == empCode).FirstOrDefault();
+                        if (crewMember != null)
                         {
-                            roleCd = data3.RoleCd;
+                            roleCd = crewMember.RoleCd;
                         }
                         // The Fill methods set TimeCardID to _timeCardID, and it is overwritten
                         // below with this employee's card. They also set RoleCd, which is reset
@@ -1096,17 +1095,17 @@ namespace TimeEntryV3.ViewModels
                         // record.
                         timeDetailsRow.RoleCd = string.Empty;
                         timeDetailsRow.RoleCdDesc = string.Empty;
-                        var data5 = AllRoles.Where(x => x.Company == Session.Company && x.RoleCode == roleCd && x.EmpID == empCode).FirstOrDefault();
-                        if (data5 != null)
+                        var role = AllRoles.Where(x => x.Company == Session.Company && x.RoleCode == roleCd && x.EmpID == empCode).FirstOrDefault();
+                        if (role != null)
                         {
-                            timeDetailsRow.RoleCd = data5.RoleCode;
-                            timeDetailsRow.RoleCdDesc = data5.Description;
+                            timeDetailsRow.RoleCd = role.RoleCode;
+                            timeDetailsRow.RoleCdDesc = role.Description;
                         }
 
                         timeDetailsRow.TimeType = Convert.ToString(_selectedTimeTypeID);
                         timeDetailsRow.TimeTypeDesc = Convert.ToString(_selectedTimeTypeDesc);
 
-                        decimal txtBokkedHrs = Convert.ToDecimal(_bookedHours.TotalHours);
+                        decimal bookedHrs = Convert.ToDecimal(_bookedHours.TotalHours);
 
                         DatabaseRepositary<TimeCard> databaseRepository3 = new DatabaseRepositary<TimeCard>();
                         var AllTC = databaseRepository3.GetAllContactsData();
@@ -1129,7 +1128,7 @@ namespace TimeEntryV3.ViewModels
                             {
                                 // Unlike the single save, there is no overlap check and nothing is
                                 // added back, since every row here is new.
-                                if (Math.Round((double)txtBokkedHrs * 60) > Math.Round((double)CurrentTC.RemainingHours * 60))
+                                if (Math.Round((double)bookedHrs * 60) > Math.Round((double)CurrentTC.RemainingHours * 60))
                                 {
                                     cntTotalFailed++;
                                     continue;
@@ -1163,7 +1162,7 @@ namespace TimeEntryV3.ViewModels
                         var TDTotalBookedHrs = databaseRepository1.GetAllContactsData().Where(x => x.Company == timeDetailsRow.Company && x.TimeCardID == timeDetailsRow.TimeCardID).Select(x => x.LaborHours).Sum();
                         DatabaseRepositary<TimeCard> databaseRepositary2 = new DatabaseRepositary<TimeCard>();
                         var data = databaseRepositary2.GetAllContactsData().Where(x => x.Company == timeDetailsRow.Company && x.TimeCardID == timeDetailsRow.TimeCardID).FirstOrDefault();
-                        data.RemainingHours = data.Duration - (decimal)TDTotalBookedHrs;
+                        data.RemainingHours = data.Duration - TDTotalBookedHrs;
                         databaseRepositary2.UpdateContact(data);
                     }
                 }
@@ -1387,17 +1386,17 @@ namespace TimeEntryV3.ViewModels
                 var AllTC = databaseRepository1.GetAllContactsData();
                 if (AllTC != null)
                 {
-                    var dt5 = AllTC.Where(x => x.TimeCardID == _timeCardID).Select(x => x.RemainingHours).FirstOrDefault();
+                    var remainingHours = AllTC.Where(x => x.TimeCardID == _timeCardID).Select(x => x.RemainingHours).FirstOrDefault();
                     // A card that is overbooked shows zero remaining instead of a negative span.
-                    if (dt5 >= 0)
-                        RemainingHours = TimeSpan.FromMinutes(Math.Round((double)dt5 * 60));
+                    if (remainingHours >= 0)
+                        RemainingHours = TimeSpan.FromMinutes(Math.Round((double)remainingHours * 60));
                     else
                         RemainingHours = TimeSpan.FromHours(0);
 
-                    var ee = AllTC.Where(x => x.TimeCardID == _timeCardID).Select(x => x.TimeCardStatus).FirstOrDefault();
+                    var status = AllTC.Where(x => x.TimeCardID == _timeCardID).Select(x => x.TimeCardStatus).FirstOrDefault();
                     // Cards with the status Submitted or Ready become read-only. Every other
                     // status, including no card at all, is editable.
-                    if (ee == "Submitted" || ee == "Ready")
+                    if (status == "Submitted" || status == "Ready")
                     {
                         IsEditable = false;
                     }
