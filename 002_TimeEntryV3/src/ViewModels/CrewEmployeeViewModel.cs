@@ -254,11 +254,11 @@ public class CrewEmployeeViewModel : BaseViewModel
             crewEmp.RoleCodeDesc = Convert.ToString(this._selectedRoleCodeDesc);
             crewEmp.StandDown = selectedEmployee.Standown;
 
-            decimal hd = 0.0M;
-            // An empty or non-numeric rate leaves hd at 0, so clearing the field stores no
+            decimal rate = 0.0M;
+            // An empty or non-numeric rate leaves rate at 0, so clearing the field stores no
             // higher-duty rate.
-            decimal.TryParse(this._higherDutiesRate, out hd);
-            crewEmp.HigherDutiesRate = hd;
+            decimal.TryParse(this._higherDutiesRate, out rate);
+            crewEmp.HigherDutiesRate = rate;
 
             crewEmp.TILCode = (this._selectedTILCodeID != null) ? this._selectedTILCodeID.ToString() : "";
             crewEmp.TILCodeDesc = (this._selectedTILDescID != null) ? this._selectedTILDescID.ToString() : "";                               
@@ -719,18 +719,18 @@ public class CrewEmployeeViewModel : BaseViewModel
 
         if (CrewCodeDB != null)
         {
-            List<CrewEmployeeListView> CrewEmployee = new List<CrewEmployeeListView>();
+            List<CrewEmployeeListView> employeeList = new List<CrewEmployeeListView>();
             var employeeListView = CrewCodeDB.Where(x => x.Company == Session.Company &&
                                                         x.CrewID == crewID).ToList();
             foreach (CrewCode row in employeeListView)
             {
-                CrewEmployee.Add(new CrewEmployeeListView(crewID,
+                employeeList.Add(new CrewEmployeeListView(crewID,
                                                             row.EmpID, 
                                                             row.EmpName,                                                            
                                                             false));
             }
 
-            CrewEmployeeList = CrewEmployee;
+            CrewEmployeeList = employeeList;
         }
     }
 
@@ -741,13 +741,13 @@ public class CrewEmployeeViewModel : BaseViewModel
     public void GetEmployeeList(int currentTimeCardID)
     {
         DatabaseRepositary<CrewTimeCard> dbCTC = new DatabaseRepositary<CrewTimeCard>();
-        CrewTimeCard ctcQry = dbCTC.GetAllContactsData().Where(x => x.Company == Session.Company &&
+        CrewTimeCard crewTimeCard = dbCTC.GetAllContactsData().Where(x => x.Company == Session.Company &&
                                                     x.CrewTimeCardID == currentTimeCardID).FirstOrDefault();
-        if(ctcQry != null)
+        if(crewTimeCard != null)
         {
             // Once a crew card is Ready or Submitted its members can no longer be edited. The flag
             // is also passed to each row.
-            if(ctcQry.TimeCardStatus == "Submitted" || ctcQry.TimeCardStatus == "Ready")
+            if(crewTimeCard.TimeCardStatus == "Submitted" || crewTimeCard.TimeCardStatus == "Ready")
             {
                 this.IsEditable = false;
             }
@@ -758,12 +758,12 @@ public class CrewEmployeeViewModel : BaseViewModel
 
         if(crewEmpList != null)
         {
-            List<CrewEmployeeListView> CrewEmployee = new List<CrewEmployeeListView>();
+            List<CrewEmployeeListView> employeeList = new List<CrewEmployeeListView>();
             var employeeListView = crewEmpList.Where(x => x.Company == Session.Company &&
                                                          x.CrewTimeCardID == currentTimeCardID).ToList();
             foreach (var row in employeeListView)
             {
-                CrewEmployee.Add(new CrewEmployeeListView(row.AutoID,
+                employeeList.Add(new CrewEmployeeListView(row.AutoID,
                                                             row.EmpID,
                                                             row.EmpName,
                                                             row.StandDown,
@@ -776,7 +776,7 @@ public class CrewEmployeeViewModel : BaseViewModel
                                                             this.IsEditable));
             }
 
-            CrewEmployeeList = CrewEmployee;
+            CrewEmployeeList = employeeList;
         }        
     }
 

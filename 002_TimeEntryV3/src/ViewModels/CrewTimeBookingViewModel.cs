@@ -117,8 +117,7 @@ namespace TimeEntryV3.ViewModels
                 list.Add(new CrewTimeCardListView(element.CrewTimeCardID, element.CrewCode, element.CrewDescription, element.ClockInDate, element.TimeCardStatus));
             }
             CrewTimeCardsList = list;
-            var CrewIDList = new DatabaseRepositary<CrewCode>();
-            CrewCodeDB = CrewIDList.GetAllContactsData();
+            CrewCodeDB = new DatabaseRepositary<CrewCode>().GetAllContactsData();
             // Distinct on an anonymous type compares CrewID and Description by value. Rows that
             // share both collapse into one entry, but the same CrewID with two descriptions gives
             // two entries.

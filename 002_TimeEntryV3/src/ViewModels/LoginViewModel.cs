@@ -243,9 +243,9 @@ namespace TimeEntryV3.ViewModels
         string DeviceUniqueID;
         private string GenerateOTP()
         {
-            int num = 1000;
-            int num1 = 9999;
-            int random = RandomNumberGenerator.GetInt32(num, num1);
+            int minValue = 1000;
+            int maxValueExclusive = 9999;
+            int random = RandomNumberGenerator.GetInt32(minValue, maxValueExclusive);
             return Convert.ToString(random);
         }
         private void SendOTPEmail(string OTP)
@@ -259,8 +259,7 @@ namespace TimeEntryV3.ViewModels
                 consume.Password = ApiConstants.Password;
                 consume.BaseAPI = ApiConstants.BaseAPI;
 
-                string s = EmailAddress.Replace(".", "");
-                string emailinfo = Session.UserID + '~' + s + '~' + GeneratedOTP;
+                string emailinfo = Session.UserID + '~' + EmailAddress.Replace(".", "") + '~' + GeneratedOTP;
                 consume.SendEmail("RegisterUser", emailinfo, out string errorMessage);
                 if (errorMessage != "Success")
                 {
@@ -395,7 +394,7 @@ namespace TimeEntryV3.ViewModels
 
         private void RegisterUser()
         {
-            Users users = new Users()
+            Users user = new Users()
             {
                 UserID = UserID,
                 UserName = UserName,
@@ -407,21 +406,21 @@ namespace TimeEntryV3.ViewModels
                 DeviceUniqueID = DeviceUniqueID
             };
             DatabaseRepositary<Users> database = new DatabaseRepositary<Users>();
-            List<Users> users1 = database.GetAllContactsData();
-            if (users1 != null)
+            List<Users> users = database.GetAllContactsData();
+            if (users != null)
             {
-                if (users1.Count > 0)
+                if (users.Count > 0)
                 {
-                    database.UpdateContact(users);
+                    database.UpdateContact(user);
                 }
                 else
                 {
-                    database.InsertContact(users);
+                    database.InsertContact(user);
                 }
             }
             else
             {
-                database.InsertContact(users);
+                database.InsertContact(user);
             }
         }
         public Command Logincommand

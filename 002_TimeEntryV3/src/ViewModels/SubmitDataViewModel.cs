@@ -95,13 +95,13 @@ namespace TimeEntryV3.ViewModels
                     List<TimeCard> timeCardList = timeCards.Where(x => x.Company == Session.Company && x.TimeCardStatus == "Ready").Cast<TimeCard>().ToList();
                     if (timeCardList != null)
                     {
-                        IEnumerable<int> TimeCardList = timeCardList.Select(x => x.TimeCardID);
+                        IEnumerable<int> timeCardIDs = timeCardList.Select(x => x.TimeCardID);
                         SubmitToCloud<TimeCard>(nameof(TimeCard), timeCardList);
 
 
                         DatabaseRepositary<TimeDetails> databaseRepositaryTimeDetails;
                         databaseRepositaryTimeDetails = new DatabaseRepositary<TimeDetails>();
-                        List<TimeDetails> timeDetails = databaseRepositaryTimeDetails.GetAllContactsData().Where(x => x.Company == Session.Company && TimeCardList.Contains(x.TimeCardID)).Cast<TimeDetails>().ToList();
+                        List<TimeDetails> timeDetails = databaseRepositaryTimeDetails.GetAllContactsData().Where(x => x.Company == Session.Company && timeCardIDs.Contains(x.TimeCardID)).Cast<TimeDetails>().ToList();
                         SubmitToCloud<TimeDetails>(nameof(TimeDetails), timeDetails);
 
                         foreach (TimeCard timeCard in timeCardList)

@@ -45,11 +45,11 @@ namespace TimeEntryV3.ViewModels
 
             // A company with several sites yields one entry per site, since every matching
             // CompanySite row is added.
-            foreach(CompanySite? ets in coSite!)
+            foreach(CompanySite? site in coSite!)
             {
-                if(comList.Contains(ets.Company))
+                if(comList.Contains(site.Company))
                 {
-                    CompanyList.Add(new CompanySiteView(ets!.Company!,ets.CompanyName!,ets!.SiteID!,ets.SiteName!));
+                    CompanyList.Add(new CompanySiteView(site!.Company!,site.CompanyName!,site!.SiteID!,site.SiteName!));
                 }
             }
             OnPropertyChanged("CompanyList");

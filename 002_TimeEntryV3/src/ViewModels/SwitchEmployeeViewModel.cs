@@ -73,9 +73,9 @@ namespace TimeEntryV3.ViewModels
             EmployeeView empView = new EmployeeView(Session.BaseEmpID, "Me");
             empView.Display = " - Me - ";
             EmployeeList.Add(empView);
-            foreach (Employee? ets in empList)
+            foreach (Employee? employee in empList)
             {
-                EmployeeList.Add(new EmployeeView(ets!.EmpID!,ets.Name!));
+                EmployeeList.Add(new EmployeeView(employee!.EmpID!,employee.Name!));
             }
             OnPropertyChanged("EmployeeList");
         }

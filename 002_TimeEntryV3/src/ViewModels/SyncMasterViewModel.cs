@@ -172,7 +172,7 @@ namespace TimeEntryV3.ViewModels
             IsActiveUser = false;
             try
             {
-                string entityName;
+                string errorMessage;
                 var response = new Consume(ApiConstants.BaseURL, true)
                 {
                     Scheme = ApiConstants.Scheme,
@@ -180,7 +180,7 @@ namespace TimeEntryV3.ViewModels
                     Password = ApiConstants.Password,
                     BaseAPI = ApiConstants.BaseAPI,
 
-                }.GetByID(typeof(RegisterUser).Name, Session.UserID, out entityName);
+                }.GetByID(typeof(RegisterUser).Name, Session.UserID, out errorMessage);
 
                 var settings = new JsonSerializerSettings
                 {
@@ -251,7 +251,7 @@ namespace TimeEntryV3.ViewModels
                     }
                 }
                 CloudActivityLog = "Sync Process Started...\n";
-                string entityName;
+                string errorMessage;
                 var objPost = new Consume(ApiConstants.BaseURL, true);
                 objPost.Scheme = ApiConstants.Scheme;
                 objPost.UserName = ApiConstants.UserName;
@@ -268,7 +268,7 @@ namespace TimeEntryV3.ViewModels
                 CurrentActivityLog.ContentType = ContentType;
                 CurrentActivityLog.ActivityType = "Sync";
                 CurrentActivityLog.ActivityStatus = "Incomplete";
-                objPost.Post(CurrentActivityLog, typeof(ActivityLog).Name, out entityName);
+                objPost.Post(CurrentActivityLog, typeof(ActivityLog).Name, out errorMessage);
             }
             catch (Exception)
             {
@@ -288,7 +288,7 @@ namespace TimeEntryV3.ViewModels
         {
             try
             {
-                string entityName;
+                string errorMessage;
                 var objPost = new Consume(ApiConstants.BaseURL, true);
                 objPost.Scheme = ApiConstants.Scheme;
                 objPost.UserName = ApiConstants.UserName;
@@ -301,7 +301,7 @@ namespace TimeEntryV3.ViewModels
                 CurrentActivityLog.ActivityEndDate = DateTime.Now;
                 CurrentActivityLog.ActivityStatus = "Process Completed";
                 CurrentActivityLog.Activity = CloudActivityLog;
-                objPost.Post(CurrentActivityLog, typeof(ActivityLog).Name, out entityName);
+                objPost.Post(CurrentActivityLog, typeof(ActivityLog).Name, out errorMessage);
             }
             catch (Exception)
             {
@@ -382,18 +382,18 @@ namespace TimeEntryV3.ViewModels
                     SyncResultPhase = "Sync Process was cancelled";
                 }
             }
-            catch (Exception sqlEx)
+            catch (Exception ex)
             {
                 IsSuccess = false;
                 // A failed request surfaces as an AggregateException, which is treated as a
                 // connectivity failure here; any other message is logged verbatim.
-                if (sqlEx is AggregateException)
+                if (ex is AggregateException)
                 {
                     ErrorLog = "Failed. Problem with internet connection.";
                 }
                 else
                 {
-                    ErrorLog = "Failed. " + sqlEx.Message;
+                    ErrorLog = "Failed. " + ex.Message;
                 }
                 IsSynced = false;
                 SyncResultPhase = "Sync Process completed with error. Please check the log.";
@@ -421,8 +421,7 @@ namespace TimeEntryV3.ViewModels
                     // On failure the previous success date and AlreadySynced are carried over from
                     // the existing row for this master, so a failure does not wipe the last good
                     // sync. With no prior row these default to DateTime.MinValue and false.
-                    DateTime PrvSyncDate = SyncErrorLogData.Where(x => x.SyncMasterName == masterName).Select(x => x.LastSuccessSyncDate).FirstOrDefault();
-                    SyncErrorLog.LastSuccessSyncDate = PrvSyncDate;
+                    SyncErrorLog.LastSuccessSyncDate = SyncErrorLogData.Where(x => x.SyncMasterName == masterName).Select(x => x.LastSuccessSyncDate).FirstOrDefault();
                     SyncErrorLog.AlreadySynced = SyncErrorLogData.Where(x => x.SyncMasterName == masterName).Select(x => x.AlreadySynced).FirstOrDefault();
                     SyncErrorLog.ImageSource = "Failed.png";
                 }
@@ -472,13 +471,13 @@ namespace TimeEntryV3.ViewModels
                     IsSynced = false;
                     return;
                 }
-                string entityName;
+                string errorMessage;
                 var objGet = new Consume(ApiConstants.BaseURL, true);
                 objGet.Scheme = ApiConstants.Scheme;
                 objGet.UserName = ApiConstants.UserName;
                 objGet.Password = ApiConstants.Password;
                 objGet.BaseAPI = ApiConstants.BaseAPI;
-                var result = objGet.GetByID(typeof(RegisterUser).Name, Session.UserID, out entityName);
+                var result = objGet.GetByID(typeof(RegisterUser).Name, Session.UserID, out errorMessage);
 
                 var settings = new JsonSerializerSettings
                 {
@@ -537,7 +536,7 @@ namespace TimeEntryV3.ViewModels
                 // The start record is posted with status Incomplete, and the same object is posted
                 // again after the loop as Process Completed; if a master throws, only the
                 // Incomplete post reaches the server.
-                objGet.Post(ActivityLog, typeof(ActivityLog).Name, out entityName);
+                objGet.Post(ActivityLog, typeof(ActivityLog).Name, out errorMessage);
 
                 // CompanySite runs first, on its own, because the other masters read the
                 // UserCompanyList rows that it replaces.
@@ -550,7 +549,7 @@ namespace TimeEntryV3.ViewModels
                 // the local database; an exception in any of them surfaces as an AggregateException
                 // and lands in the catch below as "Connection lost".
                 Parallel.ForEach(MastersList.Where(x => x.IsSelected && x.MasterName != "CompanySite"),
-                master => // delegate
+                master =>
                 {
                     switch (master.MasterName)
                     {
@@ -590,7 +589,7 @@ namespace TimeEntryV3.ViewModels
                 ActivityLog.ActivityStartDate = ActivityDate;
                 ActivityLog.ActivityEndDate = DateTime.Now;
                 ActivityLog.ActivityStatus = "Process Completed";
-                objGet.Post(ActivityLog, typeof(ActivityLog).Name, out entityName);
+                objGet.Post(ActivityLog, typeof(ActivityLog).Name, out errorMessage);
                 IsSynced = true;
                 SyncResultPhase = "Success";
             }
@@ -618,8 +617,7 @@ namespace TimeEntryV3.ViewModels
             string CompanyList = string.Empty;
             DatabaseRepositary<UserCompanyList> UCLrep = new DatabaseRepositary<UserCompanyList>();
             var CompanyData = UCLrep.GetAllContactsData().Where(x => x.UserID == Session.UserID).ToList();
-            var test = (CompanyData.Cast<UserCompanyList>().ToList());
-            foreach (UserCompanyList value in test)
+            foreach (UserCompanyList value in CompanyData)
             {
                 if (CompanyList == string.Empty)
                 {
@@ -637,7 +635,7 @@ namespace TimeEntryV3.ViewModels
         {
             int Totalrecord = 0;
             int successRecord = 0;
-            string entityName;
+            string errorMessage;
             var objGet = new HttpPackage.Consume(ApiConstants.BaseURL, true)
             {
                 Scheme = ApiConstants.Scheme,
@@ -646,7 +644,7 @@ namespace TimeEntryV3.ViewModels
                 BaseAPI = ApiConstants.BaseAPI,
 
             };
-            var result = objGet.Get(typeof(T).Name, out entityName);
+            var result = objGet.Get(typeof(T).Name, out errorMessage);
 
             var settings = new JsonSerializerSettings
             {
@@ -679,7 +677,7 @@ namespace TimeEntryV3.ViewModels
         {
             int Totalrecord = 0;
             int successRecord = 0;
-            string entityName;
+            string errorMessage;
             var objGet = new HttpPackage.Consume(ApiConstants.BaseURL, true);
             objGet.Scheme = ApiConstants.Scheme;
             objGet.UserName = ApiConstants.UserName;
@@ -700,7 +698,7 @@ namespace TimeEntryV3.ViewModels
                 // Single quotes in the company ID are doubled so the value stays inside the quoted
                 // literal of the server-side filter; a null CompanyID yields an empty literal ''.
                 string Filter = "where Company = '" + company.CompanyID?.Replace("'", "''") + "'";
-                var result = objGet.GetByFilter(typeof(T).Name, Filter, out entityName);
+                var result = objGet.GetByFilter(typeof(T).Name, Filter, out errorMessage);
 
                 var settings = new JsonSerializerSettings
                 {
@@ -718,7 +716,7 @@ namespace TimeEntryV3.ViewModels
                 else
                 {
                     // A refused request: the error message is logged and the old rows stay.
-                    throw new Exception(entityName);
+                    throw new Exception(errorMessage);
                 }
             }
             // The local table is emptied only once every company's rows have come, so a
@@ -737,7 +735,7 @@ namespace TimeEntryV3.ViewModels
         }
         public void SyncMasterDetailNew<T>() where T : class, new()
         {
-            string entityName;
+            string errorMessage;
             var objGet = new HttpPackage.Consume(ApiConstants.BaseURL, true);
             objGet.Scheme = ApiConstants.Scheme;
             objGet.UserName = ApiConstants.UserName;
@@ -755,7 +753,7 @@ namespace TimeEntryV3.ViewModels
             if (companies != string.Empty)
             {
                 Filter = "where Company in (" + companies + ")";
-                var result = objGet.GetByFilter(typeof(T).Name, Filter, out entityName);
+                var result = objGet.GetByFilter(typeof(T).Name, Filter, out errorMessage);
 
                 var settings = new JsonSerializerSettings
                 {
@@ -767,7 +765,7 @@ namespace TimeEntryV3.ViewModels
                 // A refused request or an empty body throws inside the parallel loop of
                 // SyncMasterDetails before any row is removed.
                 if (response == null)
-                    throw new Exception(entityName);
+                    throw new Exception(errorMessage);
 
                 DatabaseRepositary<T> DBRep = new DatabaseRepositary<T>();
                 // Deletion happens after the fetch and deserialization, so a failed request or bad

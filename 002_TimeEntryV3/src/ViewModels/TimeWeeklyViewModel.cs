@@ -491,14 +491,14 @@ namespace TimeEntryV3.ViewModels
       // culture-sensitive patterns.
       string strdate5=string.Format("{0}", dateTime.ToString("dd"));
       string strday5 = string.Format("{0}", dateTime.ToString("ddd"));
-      string strdate7 = string.Format("{0} {1}", dateTime.ToString("MMM"), dateTime.ToString("dd"));
+      string strWeekEnd = string.Format("{0} {1}", dateTime.ToString("MMM"), dateTime.ToString("dd"));
       string strdate4 = string.Format("{0}", dateTime.AddDays(-1).ToString("dd"));
       string strday4 = string.Format("{0}", dateTime.AddDays(-1).ToString("ddd"));
       string strdate3 = string.Format("{0}", dateTime.AddDays(-2).ToString("dd"));
       string strday3 = string.Format("{0}", dateTime.AddDays(-2).ToString("ddd"));
       string strdate2 = string.Format("{0}", dateTime.AddDays(-3).ToString("dd"));
       string strdate1=string.Format("{0}", dateTime.AddDays(-4).ToString("dd"));
-      string strdate6 = string.Format("{0} {1}", dateTime.AddDays(-4).ToString("MMM"), dateTime.AddDays(-4).ToString("dd"));
+      string strWeekStart = string.Format("{0} {1}", dateTime.AddDays(-4).ToString("MMM"), dateTime.AddDays(-4).ToString("dd"));
       string strday1 = string.Format("{0}", dateTime.AddDays(-4).ToString("ddd"));
       string strday2 = string.Format("{0}", dateTime.AddDays(-3).ToString("ddd"));
       string strstatus5 = "";
@@ -591,7 +591,7 @@ namespace TimeEntryV3.ViewModels
       Date3 = strdate3;
       Date2 = strdate2;
       Date1 = strdate1;
-      WeekList = strdate6 + " - " + strdate7;
+      WeekList = strWeekStart + " - " + strWeekEnd;
       Day1 = strday1;
       Day2 = strday2;
       Day3 = strday3;
@@ -646,8 +646,7 @@ namespace TimeEntryV3.ViewModels
         public void FilterList()
         {
             RefreshList();
-            var filteredList = timedetailPageView.Where(x => x.TimeDate.Date == SelectedDate.Date);
-            TimeDetailsSource = filteredList.Cast<TimeWeeklyPageView>().ToList();
+            TimeDetailsSource = timedetailPageView.Where(x => x.TimeDate.Date == SelectedDate.Date).Cast<TimeWeeklyPageView>().ToList();
 
 
         }
@@ -667,7 +666,7 @@ namespace TimeEntryV3.ViewModels
 
       // The card list is read once, before the loop, and reused for every id, so the status check
       // sees statuses as they were at the start.
-      List<TimeCard> dtList = DatabaseRepositary2.GetAllContactsData();
+      List<TimeCard> timeCards = DatabaseRepositary2.GetAllContactsData();
       foreach (int id in delList)
       {
 
@@ -676,7 +675,7 @@ namespace TimeEntryV3.ViewModels
         int timeCardId = ld.Where(x => x.Company == Session.Company && x.TimeDetailID == id).Select(x => x.TimeCardID).FirstOrDefault();
         // Stops at the first entry whose card is not Pending, including an id with no matching
         // detail or card. Entries already deleted earlier in the loop stay deleted.
-        if (dtList.Where(x => x.Company == Session.Company && x.TimeCardID == timeCardId).Select(x => x.TimeCardStatus).FirstOrDefault() != "Pending")
+        if (timeCards.Where(x => x.Company == Session.Company && x.TimeCardID == timeCardId).Select(x => x.TimeCardStatus).FirstOrDefault() != "Pending")
         {
               return;
         }
@@ -685,7 +684,7 @@ namespace TimeEntryV3.ViewModels
         // Sums only the details left after the delete; a card with no details left gets its full
         // duration as remaining hours.
         decimal hours = DatabaseRepositary.GetAllContactsData().Where(x => x.Company == Session.Company && x.TimeCardID == timeCardId).Select(x => x.LaborHours).Sum();
-        TimeCard update = dtList.Where(x => x.Company == Session.Company && x.TimeCardID == timeCardId).FirstOrDefault();
+        TimeCard update = timeCards.Where(x => x.Company == Session.Company && x.TimeCardID == timeCardId).FirstOrDefault();
         // The object updated is the one from the list read before the loop, so it is a second
         // delete on the same card that keeps the recalculated value current.
         update.RemainingHours = update.Duration - hours;
