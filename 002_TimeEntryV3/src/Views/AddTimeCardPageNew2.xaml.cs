@@ -26,11 +26,11 @@ namespace TimeEntryV3.Views
             ImgLocation.Source = "LocationPin.png";
             lblCompanyName.Text = Session.CompanyName?.Trim() + " " + Session.SiteName?.Trim();
             lblCompanyName.TextColor = tintColor;
-            Label label = radManual.FindByName<Label>("radManualLabel");
-            Label label2 = radShift.FindByName<Label>("radShiftLabel");
-            label.Text = "Manual";
+            Label manualLabel = radManual.FindByName<Label>("radManualLabel");
+            Label shiftLabel = radShift.FindByName<Label>("radShiftLabel");
+            manualLabel.Text = "Manual";
             radManual.TextColor = tintColor;
-            label2.Text = "Shift";
+            shiftLabel.Text = "Shift";
             radShift.TextColor = tintColor;
             lblLunch.Text = "Lunch";
             lblLunch.TextColor = Color.FromArgb("#333333");
@@ -45,11 +45,11 @@ namespace TimeEntryV3.Views
             ImgLocation.Source = "LocationPin.png";
             lblCompanyName.Text = Session.CompanyName?.Trim() + " " + Session.SiteName?.Trim();
             lblCompanyName.TextColor = tintColor;
-            Label label = radManual.FindByName<Label>("radManualLabel");
-            Label label2 = radShift.FindByName<Label>("radShiftLabel");
-            label.Text = "Manual";
+            Label manualLabel = radManual.FindByName<Label>("radManualLabel");
+            Label shiftLabel = radShift.FindByName<Label>("radShiftLabel");
+            manualLabel.Text = "Manual";
             radManual.TextColor = tintColor;
-            label2.Text = "Shift";
+            shiftLabel.Text = "Shift";
             radShift.TextColor = tintColor;
             lblLunch.Text = "Lunch";
             lblLunch.TextColor = Color.FromArgb("#333333");
@@ -68,11 +68,11 @@ namespace TimeEntryV3.Views
             // its handler will take for the loaded card.
             if (timeCardViewModel.CanRecall)
             {
-                ((MenuItem)toolbarReady).Text = "Recall";
+                toolbarReady.Text = "Recall";
             }
             else
             {
-                ((MenuItem)toolbarReady).Text = "Ready";
+                toolbarReady.Text = "Ready";
             }
             if (_IsCrewMode)
             {
@@ -125,7 +125,7 @@ namespace TimeEntryV3.Views
         /// </summary>
         private TimeSpan GetDuration(TimeSpan startTime, TimeSpan endTime, TimeSpan startInterval, TimeSpan endInterval, bool hasLunchIterval)
         {
-            TimeSpan t = TimeSpan.FromHours(0.0);
+            TimeSpan timeDiff = TimeSpan.FromHours(0.0);
             if (endTime < startTime)
             {
                 // For an overnight card, every time is shifted so the clock-in becomes zero and
@@ -145,7 +145,7 @@ namespace TimeEntryV3.Views
                     // worked.
                     if (endInterval < startInterval)
                     {
-                        t = endTime - startTime;
+                        timeDiff = endTime - startTime;
                     }
                     else
                     {
@@ -153,28 +153,28 @@ namespace TimeEntryV3.Views
                         // when the lunch lies outside the shift. For example, 08:00–17:00 with
                         // lunch 12:00–12:30 gives 4h + 4.5h = 8.5h. The overnight example above
                         // gives 3h + 4.5h = 7.5h.
-                        TimeSpan timeSpan = startInterval - startTime;
-                        TimeSpan timeSpan2 = endTime - endInterval;
-                        t = ((timeSpan.TotalHours > 0.0) ? timeSpan : TimeSpan.FromHours(0.0)) + ((timeSpan2.TotalHours > 0.0) ? timeSpan2 : TimeSpan.FromHours(0.0));
+                        TimeSpan timeDiffPart1 = startInterval - startTime;
+                        TimeSpan timeDiffPart2 = endTime - endInterval;
+                        timeDiff = ((timeDiffPart1.TotalHours > 0.0) ? timeDiffPart1 : TimeSpan.FromHours(0.0)) + ((timeDiffPart2.TotalHours > 0.0) ? timeDiffPart2 : TimeSpan.FromHours(0.0));
                     }
                 }
                 else
                 {
-                    t = endTime - startTime;
+                    timeDiff = endTime - startTime;
                 }
             }
             // Caps the result at the shift length. Without this, a lunch wholly outside the shift
             // would add time. For example, 08:00–17:00 with lunch 18:00–19:00 gives 10h + 0h,
             // which is cut back to 9h.
-            if (t.TotalHours > (endTime - startTime).TotalHours)
+            if (timeDiff.TotalHours > (endTime - startTime).TotalHours)
             {
-                t = endTime - startTime;
+                timeDiff = endTime - startTime;
             }
-            if (t.TotalHours < 0.0)
+            if (timeDiff.TotalHours < 0.0)
             {
-                t = TimeSpan.FromHours(0.0);
+                timeDiff = TimeSpan.FromHours(0.0);
             }
-            return t;
+            return timeDiff;
         }
 
         /// <summary>
@@ -184,7 +184,6 @@ namespace TimeEntryV3.Views
         private void SetDuration()
         {
             TimeCardViewModel timeCardViewModel = BindingContext as TimeCardViewModel;
-            _ = timeCardViewModel.ClockOutTime - timeCardViewModel.ClockInTime;
             timeCardViewModel.Duration = GetDuration(timeCardViewModel.ClockInTime, timeCardViewModel.ClockOutTime, timeCardViewModel.LunchStartTime, timeCardViewModel.LunchEndTime, timeCardViewModel.LunchStatus);
         }
 

@@ -29,10 +29,10 @@ public partial class HomePag : TabbedPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        TimeCardRepository databaseRepositary = new TimeCardRepository();
-        ItemsListView.ItemsSource = databaseRepositary.GetAllContactsData();
-        DatabaseRepositary<TimeDetails> TimeDetailsEntry = new DatabaseRepositary<TimeDetails>();        
-        TimeDetailsListView.ItemsSource = TimeDetailsEntry.GetAllContactsData();
+        TimeCardRepository timeCardRepository = new TimeCardRepository();
+        ItemsListView.ItemsSource = timeCardRepository.GetAllContactsData();
+        DatabaseRepositary<TimeDetails> timeDetailsRepository = new DatabaseRepositary<TimeDetails>();        
+        TimeDetailsListView.ItemsSource = timeDetailsRepository.GetAllContactsData();
     } 
 	void ToolbarItem_Activated(System.Object sender, System.EventArgs e)
     {

@@ -40,8 +40,8 @@ public partial class LoginPage : ContentPage
 		{
 			// Keep only the last character typed, so each box holds one digit. Assigning Text
 			// raises TextChanged again; that second pass sees length 1 and moves focus on.
-			var abc=a1.Text[a1.Text.Length-1].ToString();
-			a1.Text=abc;
+			var lastChar=a1.Text[a1.Text.Length-1].ToString();
+			a1.Text=lastChar;
 		}
 	}
 	
@@ -52,8 +52,8 @@ public partial class LoginPage : ContentPage
 		
 		if(a2.Text.Length>1)
 		{
-			var abc=a2.Text[a2.Text.Length-1].ToString();
-			a2.Text=abc;
+			var lastChar=a2.Text[a2.Text.Length-1].ToString();
+			a2.Text=lastChar;
 		}
 		// An emptied box (a deleted digit) sends focus back to the previous box.
 		if(a2.Text.Length==0)
@@ -66,8 +66,8 @@ public partial class LoginPage : ContentPage
 		
 		if(a3.Text.Length>1)
 		{
-			var abc=a3.Text[a3.Text.Length-1].ToString();
-			a3.Text=abc;
+			var lastChar=a3.Text[a3.Text.Length-1].ToString();
+			a3.Text=lastChar;
 		}
 		if(a3.Text.Length==0)
 		a2.Focus();
@@ -79,8 +79,8 @@ public partial class LoginPage : ContentPage
 		
 		if(a4.Text.Length>1)
 		{
-			var abc=a4.Text[a4.Text.Length-1].ToString();
-			a4.Text=abc;
+			var lastChar=a4.Text[a4.Text.Length-1].ToString();
+			a4.Text=lastChar;
 		}
 		if(a4.Text.Length==0)
 		a3.Focus();

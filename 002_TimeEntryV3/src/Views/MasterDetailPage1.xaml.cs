@@ -32,7 +32,7 @@ public partial class MasterDetailPage1 : FlyoutPage
                 // Runs on every property change of this page, so the flyout label follows
                 // Session.EmpName; before InitializeComponent MasterPage is still null, hence the
                 // check.
-                MasterPage.EmployeeID = Convert.ToString(Session.EmpName); // Property change we want to capture
+                MasterPage.EmployeeID = Session.EmpName; // Property change we want to capture
             }
 
         }

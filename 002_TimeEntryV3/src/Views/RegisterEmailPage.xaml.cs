@@ -20,21 +20,21 @@ public partial class RegisterEmailPage : ContentPage
 
         this.BackgroundColor = StyleConfig.ThemeBgColor;
 
-        Microsoft.Maui.Graphics.Color _themeColor1 = StyleConfig.ThemeFontColor;
+        Microsoft.Maui.Graphics.Color fontColor = StyleConfig.ThemeFontColor;
 
-        Microsoft.Maui.Graphics.Color _themeColor2 = StyleConfig.ThemePlaceHolderColor;
+        Microsoft.Maui.Graphics.Color placeholderColor = StyleConfig.ThemePlaceHolderColor;
 
         BGLogo.Source = ImageSource.FromFile("Splashlogo.png");
 
 
         lblEmailHeader.Text = "Create Your  Account";
         lblEmailHeader.FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label));
-        lblEmailHeader.TextColor = _themeColor1;
+        lblEmailHeader.TextColor = fontColor;
 
 
         EmailID.Placeholder = "Enter User Id";
-        EmailID.PlaceholderColor = _themeColor2;
-        EmailID.TextColor = _themeColor1;
+        EmailID.PlaceholderColor = placeholderColor;
+        EmailID.TextColor = fontColor;
         EmailID.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
 
         BtnRegister.CustomBorderColor = Microsoft.Maui.Graphics.Colors.Black;

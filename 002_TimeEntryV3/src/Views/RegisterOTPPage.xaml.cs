@@ -15,15 +15,15 @@ public partial class RegisterOTPPage : ContentPage
         BGTheme.Source = "Splashlogo.png";
         lblPasscode.Text = "Verify PIN";
         lblPasscode.TextColor = AppColor;
-        lblPasscode.FontSize= (double)Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+        lblPasscode.FontSize= Device.GetNamedSize(NamedSize.Medium, typeof(Label));
         OTP1.TextColor = AppColor;
-        OTP1.FontSize= (double)Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+        OTP1.FontSize= Device.GetNamedSize(NamedSize.Medium, typeof(Label));
         OTP2.TextColor = AppColor;
-        OTP2.FontSize= (double)Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+        OTP2.FontSize= Device.GetNamedSize(NamedSize.Medium, typeof(Label));
         OTP3.TextColor = AppColor;
-        OTP3.FontSize= (double)Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+        OTP3.FontSize= Device.GetNamedSize(NamedSize.Medium, typeof(Label));
         OTP4.TextColor = AppColor;
-        OTP4.FontSize= (double)Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+        OTP4.FontSize= Device.GetNamedSize(NamedSize.Medium, typeof(Label));
         BtnTest.Text = "Verify";
         BtnTest.CustomBorderColor = Colors.Black;
         BtnTest.CustomBackgroundColor = Color.FromArgb("#004b85");
@@ -31,7 +31,7 @@ public partial class RegisterOTPPage : ContentPage
         BtnTest.TextColor = Colors.White;
         BtnTest.CustomBorderRadius = 30;
         BtnTest.CustomBorderWidth = 3;
-        BtnTest.FontSize= (double)Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+        BtnTest.FontSize= Device.GetNamedSize(NamedSize.Medium, typeof(Label));
     }
 
     /// <summary>
@@ -47,15 +47,15 @@ public partial class RegisterOTPPage : ContentPage
         BGTheme.Source = "Splashlogo.png";
         lblPasscode.Text = "Verify PIN";
         lblPasscode.TextColor = AppColor;
-        lblPasscode.FontSize= (double)Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+        lblPasscode.FontSize= Device.GetNamedSize(NamedSize.Medium, typeof(Label));
         OTP1.TextColor = AppColor;
-        OTP1.FontSize= (double)Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+        OTP1.FontSize= Device.GetNamedSize(NamedSize.Medium, typeof(Label));
         OTP2.TextColor = AppColor;
-        OTP2.FontSize= (double)Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+        OTP2.FontSize= Device.GetNamedSize(NamedSize.Medium, typeof(Label));
         OTP3.TextColor = AppColor;
-        OTP3.FontSize= (double)Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+        OTP3.FontSize= Device.GetNamedSize(NamedSize.Medium, typeof(Label));
         OTP4.TextColor = AppColor;
-        OTP4.FontSize= (double)Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+        OTP4.FontSize= Device.GetNamedSize(NamedSize.Medium, typeof(Label));
         BtnTest.Text = "Verify";
         BtnTest.CustomBorderColor = Colors.Black;
         BtnTest.CustomBackgroundColor = Color.FromArgb("#004b85");
@@ -64,7 +64,7 @@ public partial class RegisterOTPPage : ContentPage
         BtnTest.TextColor = Colors.White;
         BtnTest.CustomBorderRadius = 30;
         BtnTest.CustomBorderWidth = 3;
-        BtnTest.FontSize = (double)Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+        BtnTest.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
     }
     protected override void OnAppearing()
     {
@@ -188,15 +188,15 @@ public partial class RegisterOTPPage : ContentPage
         // to OPIN4 bindings.
         if (OTP4.Text != null && OTP4.Text != string.Empty)
         {
-            LoginViewModel l = this.BindingContext as LoginViewModel;
+            LoginViewModel vm = this.BindingContext as LoginViewModel;
             // IsValidOTP and OTPResultPhase are read right after Execute, so the command must have
             // set them before it returns.
-            l.ValidateOTPCommand.Execute(null);
-            if (!l.IsValidOTP)
+            vm.ValidateOTPCommand.Execute(null);
+            if (!vm.IsValidOTP)
             {
-                DisplayAlert(MessageTitle.Notification, l.OTPResultPhase, "Ok");
+                DisplayAlert(MessageTitle.Notification, vm.OTPResultPhase, "Ok");
             }
-            else if (l.IsValidOTP)
+            else if (vm.IsValidOTP)
             {
                 // The same view model is handed on, so the state entered here carries over to PIN
                 // setup.

@@ -534,8 +534,6 @@ namespace TimeEntryV3.Views
                 switch (ControlName)
                 {
                     case "TIL Code":
-                        // The view model is used without the null-forgiving operator here; the
-                        // `is` check above guarantees it is non-null.
                         viewModel.SelectedTILCodeID = ((searchList)e.SelectedItem).Item;
                         viewModel.SelectedTILDescID = ((searchList)e.SelectedItem).ItemName;
                         break;
@@ -578,7 +576,7 @@ namespace TimeEntryV3.Views
         public class searchList
         {
             /// <summary>
-            /// Value defaults to "0" and none of the constructors shown pass it.
+            /// Value defaults to "0"; no caller passes it.
             /// </summary>
             public searchList(string _item, string _itemName, string _value = "0")
             {

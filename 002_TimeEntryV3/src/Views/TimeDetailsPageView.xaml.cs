@@ -13,8 +13,8 @@ using SQLite;
 namespace TimeEntryV3.Views
 {
     /// <summary>
-    /// One time-card line; property names match the serialized and stored field names, so renaming
-    /// them changes the JSON and SQLite columns.
+    /// One row of the TimeDetailViews list; the property names are binding paths of its
+    /// row template.
     /// </summary>
     public class TimeDetailsPageView
     {
