@@ -28,7 +28,7 @@ public partial class TimeDetailViews : ContentPage
     public DateTime CurrentDate { get; set; }
     public int CurrentBox { get; set; }
     public double scaleValue;
-    public uint sleepValue;
+    public uint animationLength;
     public DateTime SelectedDate { get; set; }
 
     public int tapCount = 0;
@@ -42,7 +42,7 @@ public partial class TimeDetailViews : ContentPage
         btnBack.Text = WebUtility.HtmlDecode("&lt;");
         btnNext.Text = WebUtility.HtmlDecode("&gt;");
         scaleValue = 1.1;
-        sleepValue = 20;
+        animationLength = 20;
     }
     protected override void OnAppearing()
     {
@@ -54,7 +54,7 @@ public partial class TimeDetailViews : ContentPage
         btnBack.Text = WebUtility.HtmlDecode("&lt;");
         btnNext.Text = WebUtility.HtmlDecode("&gt;");
         scaleValue = 1.1;
-        sleepValue = 20;
+        animationLength = 20;
         base.OnAppearing();
       
         lblCompanySite.Text = Session.CompanyName?.Trim() + " " + Session.SiteName?.Trim();
@@ -240,11 +240,11 @@ public partial class TimeDetailViews : ContentPage
         // list while these animations run. A second tap before they finish starts a newer run, and
         // this one then stops, so only the newest box is highlighted.
         await Task.WhenAll(
-            StkFrameDay1.ScaleTo(1, sleepValue),
-            StkFrameDay2.ScaleTo(1, sleepValue),
-            StkFrameDay3.ScaleTo(1, sleepValue),
-            StkFrameDay4.ScaleTo(1, sleepValue),
-            StkFrameDay5.ScaleTo(1, sleepValue));
+            StkFrameDay1.ScaleTo(1, animationLength),
+            StkFrameDay2.ScaleTo(1, animationLength),
+            StkFrameDay3.ScaleTo(1, animationLength),
+            StkFrameDay4.ScaleTo(1, animationLength),
+            StkFrameDay5.ScaleTo(1, animationLength));
         if (run != stkColorRun)
             return;
 
@@ -259,27 +259,27 @@ public partial class TimeDetailViews : ContentPage
                 // to scale 1, so only one box stays enlarged.
                 StkFrameDay1.BackgroundColor = Color.FromArgb("#004b85"); //DarkBlue;
                 Day1.TextColor = Colors.Black; Date1.TextColor = Colors.Black; status1.TextColor = Colors.Black;
-                await StkFrameDay1.ScaleTo(scaleValue, sleepValue);
+                await StkFrameDay1.ScaleTo(scaleValue, animationLength);
                 break;
             case 2:
                 StkFrameDay2.BackgroundColor = Color.FromArgb("#004b85"); //DarkBlue;
                 Day2.TextColor = Colors.Black; Date2.TextColor = Colors.Black; status2.TextColor = Colors.Black;
-                await StkFrameDay2.ScaleTo(scaleValue, sleepValue);
+                await StkFrameDay2.ScaleTo(scaleValue, animationLength);
                 break;
             case 3:
                 StkFrameDay3.BackgroundColor = Color.FromArgb("#004b85"); //DarkBlue;
                 Day3.TextColor = Colors.Black; Date3.TextColor = Colors.Black; status3.TextColor = Colors.Black;
-                await StkFrameDay3.ScaleTo(scaleValue, sleepValue);
+                await StkFrameDay3.ScaleTo(scaleValue, animationLength);
                 break;
             case 4:
                 StkFrameDay4.BackgroundColor = Color.FromArgb("#004b85"); //DarkBlue;
                 Day4.TextColor = Colors.Black; Date4.TextColor = Colors.Black; status4.TextColor = Colors.Black;
-                await StkFrameDay4.ScaleTo(scaleValue, sleepValue);
+                await StkFrameDay4.ScaleTo(scaleValue, animationLength);
                 break;
             case 5:
                 StkFrameDay5.BackgroundColor = Color.FromArgb("#004b85"); //DarkBlue;
                 Day5.TextColor = Colors.Black; Date5.TextColor = Colors.Black; status5.TextColor = Colors.Black;
-                await StkFrameDay5.ScaleTo(scaleValue, sleepValue);
+                await StkFrameDay5.ScaleTo(scaleValue, animationLength);
                 break;
         }
 

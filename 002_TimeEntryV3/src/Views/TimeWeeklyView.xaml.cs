@@ -12,7 +12,7 @@ namespace TimeEntryV3.Views;
 public partial class TimeWeeklyView : ContentPage
 {
     public double scaleValue;
-    public uint sleepValue;
+    public uint animationLength;
     public TimeWeeklyView()
 	{
         InitializeComponent();
@@ -22,7 +22,7 @@ public partial class TimeWeeklyView : ContentPage
         // would move the selected day past today while the boxes stay put.
         btnNext.IsEnabled = false;
         scaleValue = 1.1;
-        sleepValue = 20;
+        animationLength = 20;
         SetStkColor(5);
 
         var OutSyncDays = (DateTime.Now - Session.LastSyncDate).Days;
@@ -223,14 +223,14 @@ public partial class TimeWeeklyView : ContentPage
             Date5.TextColor = Colors.Gray;
             status5.TextColor = Colors.Gray;
 
-            // Every box first shrinks back to scale 1 over sleepValue ms. Only then is the chosen
+            // Every box first shrinks back to scale 1 over animationLength ms. Only then is the chosen
             // one enlarged, so exactly one box ends up enlarged.
             await Task.WhenAll(
-                StkFrameDay1.ScaleTo(1, sleepValue),
-                StkFrameDay2.ScaleTo(1, sleepValue),
-                StkFrameDay3.ScaleTo(1, sleepValue),
-                StkFrameDay4.ScaleTo(1, sleepValue),
-                StkFrameDay5.ScaleTo(1, sleepValue));
+                StkFrameDay1.ScaleTo(1, animationLength),
+                StkFrameDay2.ScaleTo(1, animationLength),
+                StkFrameDay3.ScaleTo(1, animationLength),
+                StkFrameDay4.ScaleTo(1, animationLength),
+                StkFrameDay5.ScaleTo(1, animationLength));
             // A tap on another box while this run waited started a newer run, which highlights.
             if (run != stkColorRun)
                 return;
@@ -241,35 +241,35 @@ public partial class TimeWeeklyView : ContentPage
                 Day1.TextColor = Colors.Black;
                 Date1.TextColor = Colors.Black;
                 status1.TextColor = Colors.Black;
-                await StkFrameDay1.ScaleTo(scaleValue, sleepValue);
+                await StkFrameDay1.ScaleTo(scaleValue, animationLength);
                 break;
             case 2:
                 StkFrameDay2.BackgroundColor = Color.FromArgb("#004b85");
                 Day2.TextColor = Colors.Black;
                 Date2.TextColor = Colors.Black;
                 status2.TextColor = Colors.Black;
-                await StkFrameDay2.ScaleTo(scaleValue, sleepValue);
+                await StkFrameDay2.ScaleTo(scaleValue, animationLength);
                 break;
             case 3:
                 StkFrameDay3.BackgroundColor = Color.FromArgb("#004b85");
                 Day3.TextColor = Colors.Black;
                 Date3.TextColor = Colors.Black;
                 status3.TextColor = Colors.Black;
-                await StkFrameDay3.ScaleTo(scaleValue, sleepValue);
+                await StkFrameDay3.ScaleTo(scaleValue, animationLength);
                 break;
             case 4:
                 StkFrameDay4.BackgroundColor = Color.FromArgb("#004b85");
                 Day4.TextColor = Colors.Black;
                 Date4.TextColor = Colors.Black;
                 status4.TextColor = Colors.Black;
-                await StkFrameDay4.ScaleTo(scaleValue, sleepValue);
+                await StkFrameDay4.ScaleTo(scaleValue, animationLength);
                 break;
             case 5:
                 StkFrameDay5.BackgroundColor = Color.FromArgb("#004b85");
                 Day5.TextColor = Colors.Black;
                 Date5.TextColor = Colors.Black;
                 status5.TextColor = Colors.Black;
-                await StkFrameDay5.ScaleTo(scaleValue, sleepValue);
+                await StkFrameDay5.ScaleTo(scaleValue, animationLength);
                 break;
         }
 
